@@ -28,7 +28,7 @@ public class BQPlugin
 	/// Progress dialogs are created and destroyed on the Android UI thread. When s_bIgnoreProgress
 	/// is set, both show and hide are skipped.
 	/// </summary>
-	public static void ShowProgress(bool bFlag, string strMsg)
+	public static void ShowProgress(bool bFlag, string strMsg = "")
 	{
 		if (s_bIgnoreProgress)
 			return;

@@ -693,7 +693,7 @@ public class BQSimulatedWinningAvrg : ScriptableObject, ISerializationCallbackRe
 
 		int newkey = 0;
 		// Sorts by winningavrg in descending order. The rank assigned below depends on this order.
-		allcomb3Bones.Sort ((BQSimulatedWinningAvrg.s3BoneCombi a,BQSimulatedWinningAvrg.s3BoneCombi b)=>{
+		allcomb3Bones.Sort ((s3BoneCombi a,s3BoneCombi b)=>{
 
 			return (a.winningavrg<b.winningavrg)?1:-1;
 		});

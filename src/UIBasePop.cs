@@ -142,7 +142,7 @@ public class UIBasePop : MonoBehaviour {
                 isTweening = false;
                 // Any close type other than these two leaves the pop-up active after the scale
                 // tween.
-                if (popupCloseType == POPUP_CLOSE_TYPE.PCT_SETACTIVE_FALSE)
+                if (popupCloseType == POPUP_CLOSE_TYPE.PCT_HIDE)
                 {
                     gameObject.SetActive(false);
                 }

@@ -1,0 +1,43 @@
+// Stand-in for the Android bridge (the device): the game plugin's value calls answer from settings, UI-thread runnables run at once.
+using System;
+
+namespace UnityEngine
+{
+	public delegate void AndroidJavaRunnable();
+
+	public class AndroidJavaObject : IDisposable
+	{
+		protected readonly string className;
+		public AndroidJavaObject(string className) { this.className = className; }
+
+		public void Call(string methodName, params object[] args)
+		{
+			if (methodName == "runOnUiThread" && args.Length == 1 && args[0] is AndroidJavaRunnable run)
+				run();
+		}
+
+		public void CallStatic(string methodName, params object[] args) { }
+
+		public ReturnType CallStatic<ReturnType>(string methodName, params object[] args)
+		{
+			object value = null;
+			if (methodName == "getDeviceID")
+				value = Environment.GetEnvironmentVariable("BQ_DEVICE_ID") ?? "device-0001";
+			else if (methodName == "getVersionName")
+				value = Environment.GetEnvironmentVariable("BQ_VERSION_NAME") ?? "1.0.0";
+			return (ReturnType)value;
+		}
+
+		public FieldType GetStatic<FieldType>(string fieldName)
+		{
+			return (FieldType)(object)new AndroidJavaObject(fieldName);
+		}
+
+		public void Dispose() { }
+	}
+
+	public class AndroidJavaClass : AndroidJavaObject
+	{
+		public AndroidJavaClass(string className) : base(className) { }
+	}
+}

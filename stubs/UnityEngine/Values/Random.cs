@@ -1,0 +1,12 @@
+// Stands in for UnityEngine.Random: Range over ints (max excluded) and floats; InitState seeds it for a repeatable run.
+namespace UnityEngine
+{
+	public static class Random
+	{
+		static System.Random rng = new System.Random();
+
+		public static void InitState(int seed) { rng = new System.Random(seed); }
+		public static int Range(int min, int max) { return max <= min ? min : rng.Next(min, max); }
+		public static float Range(float min, float max) { return min + (float)rng.NextDouble() * (max - min); }
+	}
+}
