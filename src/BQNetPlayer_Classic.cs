@@ -61,7 +61,7 @@ public class BQNetPlayer_Classic : BQGamePlayer
 
 
     [HideInInspector]
-    public sUserSeat seatInfo = null;
+    public sUserSeat seatInfo;
     public List<BQBoneDeck.Bone> ownBones = new List<BQBoneDeck.Bone>();
     protected List<BQBoneDeck.Bone[]> enableBonecomb = new List<BQBoneDeck.Bone[]>();
 

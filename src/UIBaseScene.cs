@@ -11,7 +11,6 @@ using Sfs2X.Requests;
 public class UIBaseScene : MonoBehaviour
 {
 	public static UIBaseScene active;
-	private static bool bAppInitialized = false;
 
 	public bool bUseBgm = false;
 
@@ -19,6 +18,7 @@ public class UIBaseScene : MonoBehaviour
 	public UITwoBtnMessagePop uiTwoBtnMessagePop;
 	public UIMessagePop uiMessagePop;
 	public UISendMessagePop uiSendMessagePop;
+	public UIOptionPop uiOptionPop;
 
 	protected List<UIBasePop> listPopup = new List<UIBasePop>();
 
@@ -28,10 +28,9 @@ public class UIBaseScene : MonoBehaviour
 	{
 		active = this;
 
-		// The first scene with a hub loads options, sounds, data and the managers once for the whole run.
-		if (!bAppInitialized)
+		// The first scene with a hub loads options, sounds, data and the managers, once for the whole run.
+		if (BQSingleton<BQDataManager>.Instance.configData == null)
 		{
-			bAppInitialized = true;
 			BQSingleton<BQAppManager>.Instance.Init();
 		}
 
@@ -128,6 +127,42 @@ public class UIBaseScene : MonoBehaviour
 	{
 		uiSendMessagePop.ActivePop();
 		uiSendMessagePop.SetInfo(friendInfo);
+	}
+
+
+	public void ActiveOptionPop()
+	{
+		uiOptionPop.ActivePop();
+		uiOptionPop.SetInfo();
+	}
+
+	/// <summary>
+	/// The web view is native, laid over the screen with margins in screen pixels; it is drawn by the device, not by the scene.
+	/// </summary>
+	public void OpenWebView(string strUrl, int nScreenWidth, int nScreenHeight, int nLeft, int nTop, int nRight, int nBottom)
+	{
+		AndroidJavaObject activity = BQPlugin.GetCurActivity();
+		if (activity != null)
+		{
+			activity.Call("runOnUiThread", new AndroidJavaRunnable(() =>
+			{
+				AndroidJavaClass bqmain = new AndroidJavaClass("com.quarivel.bqplugin.bqmain");
+				bqmain.CallStatic("openWebView", activity, strUrl, nScreenWidth, nScreenHeight, nLeft, nTop, nRight, nBottom);
+			}));
+		}
+	}
+
+	public void CloseWebView()
+	{
+		AndroidJavaObject activity = BQPlugin.GetCurActivity();
+		if (activity != null)
+		{
+			activity.Call("runOnUiThread", new AndroidJavaRunnable(() =>
+			{
+				AndroidJavaClass bqmain = new AndroidJavaClass("com.quarivel.bqplugin.bqmain");
+				bqmain.CallStatic("closeWebView", activity);
+			}));
+		}
 	}
 
 

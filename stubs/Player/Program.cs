@@ -10,8 +10,11 @@ using UnityEngine.UI;
 
 public static class Program
 {
+	static Server.GameServer server;
+
 	public static int Main(string[] args)
 	{
+		server = Scenes.StartServer();
 		Scenes.Register();
 		Engine.Start(Scenes.First);
 		string line;
@@ -43,6 +46,9 @@ public static class Program
 				return Screen();
 			case "type":
 				Type(rest);
+				break;
+			case "server":
+				output = server.HandIn(rest) + "\n";
 				break;
 			default:
 				Tap(words[0], rest);
@@ -138,13 +144,15 @@ public static class Program
 		return Convert.ChangeType(s, t, System.Globalization.CultureInfo.InvariantCulture);
 	}
 
-	/// The active objects of the loaded scenes: those with a game script or something to read, indented by depth.
+	/// The active objects of the loaded scenes, indented by depth, with their game scripts and what they show.
 	public static string Screen()
 	{
 		var sb = new StringBuilder();
 		sb.AppendLine("== scene " + SceneManager.GetActiveScene().name + " at " + Engine.time.ToString("0.00") + " s");
 		foreach (GameObject root in SceneManager.GetRootObjects())
 			Show(root, 0, sb);
+		if (AndroidJavaObject.webView != null)
+			sb.AppendLine("[device] web view " + AndroidJavaObject.webView);
 		return sb.ToString();
 	}
 
@@ -166,12 +174,8 @@ public static class Program
 			else if (c.GetType().Assembly != typeof(GameObject).Assembly)
 				shown.Add("<" + c.GetType().Name + ">");
 		}
-		if (shown.Count > 0)
-		{
-			sb.Append(' ', depth * 2).Append(go.name).Append(' ').AppendLine(string.Join(" ", shown));
-			depth++;
-		}
-		foreach (Transform child in go.transform.GetComponentsInChildren<Transform>(true).Where(x => x.parent == go.transform))
-			Show(child.gameObject, depth, sb);
+		sb.Append(' ', depth * 2).Append(go.name).Append(shown.Count > 0 ? " " : "").AppendLine(string.Join(" ", shown));
+		for (int i = 0; i < go.transform.childCount; i++)
+			Show(go.transform.GetChild(i).gameObject, depth + 1, sb);
 	}
 }

@@ -7,6 +7,8 @@ namespace UnityEngine
 
 	public class AndroidJavaObject : IDisposable
 	{
+		/// The device's native web view, as the game plugin opened it: the URL and margins, or null when closed.
+		public static string webView;
 		protected readonly string className;
 		public AndroidJavaObject(string className) { this.className = className; }
 
@@ -16,7 +18,13 @@ namespace UnityEngine
 				run();
 		}
 
-		public void CallStatic(string methodName, params object[] args) { }
+		public void CallStatic(string methodName, params object[] args)
+		{
+			if (methodName == "openWebView")
+				webView = string.Join(" ", args, 1, args.Length - 1);
+			else if (methodName == "closeWebView")
+				webView = null;
+		}
 
 		public ReturnType CallStatic<ReturnType>(string methodName, params object[] args)
 		{

@@ -111,6 +111,7 @@ namespace UnityEngine
 			destroyQueue.Clear(); tickers.Clear(); errors.Clear();
 			time = 0; frameCount = 0; suspend = 0;
 			Application.quitting = false;
+			AndroidJavaObject.webView = null;
 			Resources.ClearCache();
 			SceneManagement.SceneManager.Reset();
 		}

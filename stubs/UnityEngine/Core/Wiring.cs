@@ -78,7 +78,7 @@ namespace UnityEngine
 
 		static Object Blank(Type t, string name, GameObject owner)
 		{
-			if (t.IsAbstract || typeof(ScriptableObject).IsAssignableFrom(t))
+			if (t.IsAbstract || typeof(ScriptableObject).IsAssignableFrom(t) || (owner == null && (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))))
 				return null;
 			if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))
 			{
@@ -197,6 +197,14 @@ namespace UnityEngine
 			var asset = (Object)Activator.CreateInstance(FindType(type), true);
 			asset.name = name;
 			SetFields(asset, node);
+			foreach (FieldInfo f in AllFields(asset.GetType()).Where(x => !IsEngine(x.DeclaringType) && Serialized(x)))
+			{
+				Type et = f.FieldType.GetElementType();
+				if (f.FieldType.IsArray && typeof(Object).IsAssignableFrom(et) && f.GetValue(asset) is Array arr)
+					for (int i = 0; i < arr.Length; i++)
+						if (arr.GetValue(i) as Object == null)
+							arr.SetValue(Blank(et, f.Name + "_" + i, null), i);
+			}
 			(asset as ISerializationCallbackReceiver)?.OnAfterDeserialize();
 			return asset;
 		}
@@ -234,11 +242,11 @@ namespace UnityEngine
 			return t;
 		}
 
-		static void SetFields(object target, JsonObject node)
+		static void SetFields(object target, JsonObject node, bool top = true)
 		{
 			foreach (KeyValuePair<string, JsonNode> kv in node)
 			{
-				if (kv.Key == "type" || kv.Key == "name" || kv.Key == "components" || kv.Key == "children" || kv.Key == "active")
+				if (top && (kv.Key == "type" || kv.Key == "name" || kv.Key == "components" || kv.Key == "children" || kv.Key == "active"))
 					continue;
 				FieldInfo f = AllFields(target.GetType()).FirstOrDefault(x => x.Name == kv.Key && !x.IsStatic)
 					?? throw new ArgumentException(target.GetType().Name + " has no field " + kv.Key);
@@ -275,7 +283,7 @@ namespace UnityEngine
 			if (n is JsonArray nums)
 				return Activator.CreateInstance(t, nums.Select(x => (object)(float)x).ToArray());
 			object obj = Activator.CreateInstance(t, true);
-			SetFields(obj, (JsonObject)n);
+			SetFields(obj, (JsonObject)n, false);
 			return obj;
 		}
 	}

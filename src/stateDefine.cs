@@ -1,0 +1,4 @@
+// Imported by the tutorial scripts (using stateDefine;); it holds nothing.
+namespace stateDefine
+{
+}
