@@ -78,8 +78,24 @@ public class UIBaseScene : MonoBehaviour
 	{
 	}
 
+	/// <summary>
+	/// The replies and pushes of the game server, each handed to what waits for it.
+	/// </summary>
 	public virtual void OnExtensionResponse(BaseEvent evt)
 	{
+		string cmd = (string)evt.Params["cmd"];
+		ISFSObject param = (SFSObject)evt.Params["params"];
+		if (param == null)
+			return;
+
+		switch (cmd)
+		{
+			// Lobby
+			// Shop, mail box and missions
+			// Friends
+			// Rooms
+			// Table
+		}
 	}
 
 
@@ -396,4 +412,20 @@ public class UIBaseScene : MonoBehaviour
 		param.PutInt("count", nCount);
 		SendExtension("report_friend_invite", param);
 	}
+
+
+	//--------------------------------------------------------------------------------------------------
+	// Lobby replies
+
+	//--------------------------------------------------------------------------------------------------
+	// Shop, mail box and mission replies
+
+	//--------------------------------------------------------------------------------------------------
+	// Friend replies
+
+	//--------------------------------------------------------------------------------------------------
+	// Room replies
+
+	//--------------------------------------------------------------------------------------------------
+	// Table replies
 }

@@ -20,6 +20,10 @@ public static class Scenes
 		{
 			var scene = Root<UIMainScene>();
 			Child<UIMainLobbyView>(scene);
+			// Lobby
+			// Shop, mail box and missions
+			// Friends
+			// Rooms
 		};
 	}
 

@@ -12,7 +12,7 @@ using Sfs2X.Util;
 
 namespace Server
 {
-	public class GameServer : IServerEndpoint, IDisposable {
+	public partial class GameServer : IServerEndpoint, IDisposable {
 		public const string SignupZone = "BQSignup";
 		public const string GameZone = "BQServer";
 
@@ -35,6 +35,11 @@ namespace Server
 				seed = doc.RootElement.Clone();
 			}
 			handlers["sign_up"] = OnSignUp;
+			AddLobbyHandlers();
+			AddShopHandlers();
+			AddFriendHandlers();
+			AddRoomHandlers();
+			AddTableHandlers();
 
 			foreach (JsonElement a in Items(seed, "accounts")) {
 				Account acc = AddAccount(Str(a, "account", null), Str(a, "type_account", "guest"), Str(a, "nick", null), a);
@@ -48,6 +53,13 @@ namespace Server
 				if (r.TryGetProperty("vars", out vars)) room.Vars = SfsJson.ToSFSObject(vars, null);
 			}
 		}
+
+		// Each part of the game adds its commands' handlers, in a file of its own.
+		partial void AddLobbyHandlers();
+		partial void AddShopHandlers();
+		partial void AddFriendHandlers();
+		partial void AddRoomHandlers();
+		partial void AddTableHandlers();
 
 		public string Host { get; private set; }
 		public int Port { get; private set; }

@@ -41,9 +41,35 @@ namespace UnityEngine
 			return (t.IsValueType && IsEngine(t)) || (t.IsSerializable && !typeof(IEnumerable).IsAssignableFrom(t) && !t.IsGenericType);
 		}
 
-		/// Gives each null inspector field of a game script a blank: a child object carrying the type, or a blank asset.
-		internal static void Wire(Component c)
+		/// While a scene or prefab is built, wiring waits until all of its placed objects are there.
+		static List<Component> deferred;
+
+		internal static void Build(Action build, Func<IEnumerable<Component>> placed)
 		{
+			List<Component> outer = deferred;
+			deferred = new List<Component>();
+			try { build(); }
+			finally
+			{
+				List<Component> waiting = deferred;
+				deferred = outer;
+				Component[] all = placed().ToArray();
+				foreach (Component c in waiting)
+					if (!c.destroyed)
+						Wire(c, all);
+			}
+		}
+
+		/// Gives each null inspector field of a game script what the scene would: the one placed object of its
+		/// game type (or, for an array, as many as it has elements), else a blank: a child object carrying the type,
+		/// or a blank asset.
+		internal static void Wire(Component c, Component[] placed = null)
+		{
+			if (deferred != null)
+			{
+				deferred.Add(c);
+				return;
+			}
 			if (depth > 8)
 				return;
 			depth++;
@@ -58,22 +84,34 @@ namespace UnityEngine
 					if (typeof(Object).IsAssignableFrom(ft))
 					{
 						if (value as Object == null)
-							f.SetValue(c, Blank(ft, f.Name, c.gameObject));
+						{
+							Component[] same = Placed(placed, ft, c);
+							f.SetValue(c, same.Length == 1 ? same[0] : Blank(ft, f.Name, c.gameObject));
+						}
 					}
 					else if (ft.IsArray && value == null)
 						f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
 					else if (ft.IsArray && typeof(Object).IsAssignableFrom(ft.GetElementType()))
 					{
 						Array arr = (Array)value;
+						Component[] same = Placed(placed, ft.GetElementType(), c);
 						for (int i = 0; i < arr.Length; i++)
 							if (arr.GetValue(i) as Object == null)
-								arr.SetValue(Blank(ft.GetElementType(), f.Name + "_" + i, c.gameObject), i);
+								arr.SetValue(same.Length == arr.Length ? same[i] : Blank(ft.GetElementType(), f.Name + "_" + i, c.gameObject), i);
 					}
 					else if (value == null && ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
 						f.SetValue(c, Activator.CreateInstance(ft));
 				}
 			}
 			finally { depth--; }
+		}
+
+		static Component[] Placed(Component[] placed, Type t, Component self)
+		{
+			if (placed == null || IsEngine(t) || !typeof(Component).IsAssignableFrom(t))
+				return new Component[0];
+			Component[] exact = placed.Where(p => p.GetType() == t && p != self).ToArray();
+			return exact.Length > 0 ? exact : placed.Where(p => t.IsInstanceOfType(p) && p != self).ToArray();
 		}
 
 		static Object Blank(Type t, string name, GameObject owner)
@@ -190,7 +228,8 @@ namespace UnityEngine
 			if (type == "GameObject")
 			{
 				Engine.suspend++;
-				GameObject go = BuildPrefab(node, null);
+				GameObject go = null;
+				Build(() => go = BuildPrefab(node, null), () => go.GetComponentsInChildren<Component>(true));
 				Engine.suspend--;
 				return go;
 			}

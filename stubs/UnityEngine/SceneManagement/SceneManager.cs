@@ -91,7 +91,7 @@ namespace UnityEngine.SceneManagement
 		{
 			Engine.suspend++;
 			building = new Scene(name);
-			try { table[name](); }
+			try { Wiring.Build(table[name], () => Engine.objects.Where(go => go.scene.name == name).SelectMany(go => go.components).ToArray()); }
 			finally
 			{
 				building = default(Scene);
