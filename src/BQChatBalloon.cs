@@ -41,7 +41,8 @@ public class BQChatBalloon : MonoBehaviour
         save.chat_horizenalign = hg.childAlignment;
         //¸»Ç³¼± ¸¶Å© °ü·Ã
 
-        UnityEngine.UI.Image balloonImage = GetComponentInChildren<Image>();
+        // The balloon hides itself in Awake, so its image is looked up among inactive children too.
+        UnityEngine.UI.Image balloonImage = GetComponentInChildren<Image>(true);
         RectTransform chatbgRT = balloonImage.gameObject.GetComponent<RectTransform>();
         save.chatbg = balloonImage.sprite;
         save.chatbg_ancmin = chatbgRT.anchorMin;
@@ -69,7 +70,7 @@ public class BQChatBalloon : MonoBehaviour
         hg.childAlignment = save.chat_horizenalign;
         //¸»Ç³¼± ¸¶Å© °ü·Ã
 
-        UnityEngine.UI.Image balloonImage = GetComponentInChildren<Image>();
+        UnityEngine.UI.Image balloonImage = GetComponentInChildren<Image>(true);
         RectTransform chatbgRT = balloonImage.gameObject.GetComponent<RectTransform>();
         balloonImage.sprite = save.chatbg;
         chatbgRT.anchorMin = save.chatbg_ancmin;

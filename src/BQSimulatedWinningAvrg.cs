@@ -693,9 +693,10 @@ public class BQSimulatedWinningAvrg : ScriptableObject, ISerializationCallbackRe
 
 		int newkey = 0;
 		// Sorts by winningavrg in descending order. The rank assigned below depends on this order.
+		// Equal averages compare as equal: a comparison that never says so makes the sort throw.
 		allcomb3Bones.Sort ((s3BoneCombi a,s3BoneCombi b)=>{
 
-			return (a.winningavrg<b.winningavrg)?1:-1;
+			return b.winningavrg.CompareTo(a.winningavrg);
 		});
 
 		foreach (s3BoneCombi item in allcomb3Bones) 

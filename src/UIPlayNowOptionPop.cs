@@ -29,28 +29,12 @@ public class UIPlayNowOptionPop : UIRoomMakePop
 	}
 
 	/// <summary>
-	/// Saves what is on; with no buy-in selected the saved room type is kept.
+	/// Saves what is on, as the room-make pop does (the lobby shows the saved speed and buy-in
+	/// beside the Play Now button).
 	/// </summary>
 	public void OnOkBtn()
 	{
-		if(tglNormal.isOn == true) BQOption.strRoomSpeed = "normal";
-		else if(tglFast.isOn == true) BQOption.strRoomSpeed = "fast";
-
-		if(tgl7Players.isOn == true) BQOption.nRoomMaxPlayer = 7;
-		else if(tgl5Players.isOn == true) BQOption.nRoomMaxPlayer = 5;
-
-		foreach(UIBuyinListItem item in goBuyinListContents.GetComponentsInChildren<UIBuyinListItem>())
-		{
-			if(item.goSelected.activeInHierarchy == true)
-			{
-				BQOption.nRoomType = item.GetRoomTypeId();
-				break;
-			}
-		}
-
-		// The lobby shows the saved speed and buy-in beside the Play Now button.
-		UIMainLobbyView.active.SetSavedSpeed();
-		UIMainLobbyView.active.SetSavedBuyin();
+		SaveSettings();
 
 		ClearPop();
 	}

@@ -231,7 +231,7 @@ public class UIRoomMakePop : UIBasePop
         return nSelectedRoomBlind;
     }
 
-    private void SaveSettings()
+    protected void SaveSettings()
     {
         if(tglNormal.isOn == true) BQOption.strRoomSpeed = (string)"normal";
         else if(tglFast.isOn == true) BQOption.strRoomSpeed = (string)"fast";

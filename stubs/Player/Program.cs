@@ -14,6 +14,16 @@ public static class Program
 
 	public static int Main(string[] args)
 	{
+		// The build makes the win-chance asset with the game's own simulation: --simulate <deals per hand> <asset file>.
+		if (args.Length == 3 && args[0] == "--simulate")
+		{
+			var avrg = new BQSimulatedWinningAvrg();
+			avrg.StartSimulation(int.Parse(args[1]));
+			System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(System.IO.Path.GetFullPath(args[2])));
+			System.IO.File.WriteAllText(args[2], System.Text.Json.JsonSerializer.Serialize(new { type = nameof(BQSimulatedWinningAvrg),
+				avrg.allcomb3Bones, avrg.allcomb4Bones }, new System.Text.Json.JsonSerializerOptions { IncludeFields = true }));
+			return 0;
+		}
 		server = Scenes.StartServer();
 		Scenes.Register();
 		Engine.Start(Scenes.First);

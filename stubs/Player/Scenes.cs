@@ -20,10 +20,230 @@ public static class Scenes
 		{
 			var scene = Root<UIMainScene>();
 			Child<UIMainLobbyView>(scene);
-			// Lobby
-			// Shop, mail box and missions
-			// Friends
-			// Rooms
+			// Lobby: the balances over the lobby; the two time bonus buttons told apart by strButtonType, the event menu's
+			// one in the event box, their reward texts fading with a CanvasGroup; the wheel's 18 pieces and its top speed (deg/s).
+			var lobby = scene.GetComponentInChildren<UIMainLobbyView>();
+			UITimeBonusButton TimeBonus(Component parent, string type)
+			{
+				var button = Child<UITimeBonusButton>(parent);
+				button.name = "uiTimeBonusButtonIn" + (type == "left" ? "LeftMenu" : "EventMenu");
+				button.strButtonType = type;
+				button.txtRewardAmount = Child<UnityEngine.UI.Text>(button);
+				button.txtRewardAmount.name = "txtRewardAmount";
+				button.txtRewardAmount.gameObject.AddComponent<CanvasGroup>();
+				return button;
+			}
+			Child<UIGoldInfo>(lobby); Child<UIGemInfo>(lobby); Child<UITicketInfo>(lobby);
+			lobby.uiEventBox = Child<UIEventBox>(lobby);
+			lobby.uiTimeBonusButtonInLeftMenu = TimeBonus(lobby, "left");
+			lobby.uiTimeBonusButtonInEventMenu = TimeBonus(lobby.uiEventBox, "event");
+			lobby.uiEventBox.goTimeBonusBtn = lobby.uiTimeBonusButtonInEventMenu.gameObject;
+			Child<UIWelcomeBonusPop>(scene); Child<UIDailyBonusPop>(scene); Child<UIEventNewsPop>(scene); Child<UIMyInfoSlidingPop>(scene);
+			Child<UIThirdPartyPaymentPop>(scene); Child<UIFacebookAlertPop>(scene); Child<UIDisconnectWarningPop>(scene);
+			Child<UIAlarmPop>(scene); Child<UIScrollNotice>(scene);
+			var wheelPop = Child<UIMinigameWheelPop>(scene);
+			(wheelPop.wheelpieces, wheelPop.wheelspeed) = (new BQWheelPiece[18], 720f);
+			// Shop, mail box and missions: the tab toggles as the editor wires them, one on at a time (Group, below);
+			// each list hidden until its tab shows it; the row prefabs out of sight (the lists' row fields get them).
+			var shop = Child<UIShopPop>(scene);
+			var box = Child<UIBoxPop>(scene);
+			var mission = Child<UIMissionPop>(scene);
+			Child<UIBoxMessagePop>(scene);
+			Child<UIBankruptcyShopPop>(scene);
+			T Hidden<T>(Component parent) where T : Component
+			{
+				var c = Child<T>(parent);
+				c.gameObject.SetActive(false);
+				return c;
+			}
+			var rows = new GameObject("rows").transform;
+			rows.SetParent(scene.transform, false);
+			rows.gameObject.SetActive(false);
+			Child<UIShopChipListItem>(rows); Child<UIShopDiamondListItem>(rows); Child<UIShopTicketListItem>(rows);
+			Child<UIBoxMessageListItem>(rows); Child<UIBoxGiftListItem>(rows); Child<UIBoxItemListItem>(rows); Child<UIMissionListItem>(rows);
+			Hidden<UIShopChipList>(shop); Hidden<UIShopDiamondList>(shop); Hidden<UIShopTicketList>(shop);
+			Hidden<UIBoxMessageList>(box); Hidden<UIBoxGiftList>(box); Hidden<UIBoxItemList>(box);
+			(mission.uiMissionPlayList, mission.uiMissionMoneyList, mission.uiMissionSocialList, mission.uiMissionOthersList) =
+				(Hidden<UIMissionList>(mission), Hidden<UIMissionList>(mission), Hidden<UIMissionList>(mission), Hidden<UIMissionList>(mission));
+			var tabs = Group(shop, "tglChip", "tglDiamond", "tglTicket");
+			(shop.tglChip, shop.tglDiamond, shop.tglTicket) = (tabs[0], tabs[1], tabs[2]);
+			shop.tglChip.onValueChanged.AddListener(shop.OnChipValueChanged);
+			shop.tglDiamond.onValueChanged.AddListener(shop.OnDiamondValueChanged);
+			shop.tglTicket.onValueChanged.AddListener(shop.OnTicketValueChanged);
+			Transform Top(string name, float x)	// a balance at the top, where a claimed gift's icon flies to
+			{
+				var t = new GameObject(name).transform;
+				t.SetParent(box.transform, false);
+				t.localPosition = new Vector3(x, 600, 0);
+				return t;
+			}
+			(box.trTopTicket, box.trTopDiamond, box.trTopChip) = (Top("trTopTicket", -200), Top("trTopDiamond", 0), Top("trTopChip", 200));
+			tabs = Group(box, "tglMessage", "tglGift", "tglItem");
+			(box.tglMessage, box.tglGift, box.tglItem) = (tabs[0], tabs[1], tabs[2]);
+			box.tglMessage.onValueChanged.AddListener(box.OnMessageValueChanged);
+			box.tglGift.onValueChanged.AddListener(box.OnGiftValueChanged);
+			box.tglItem.onValueChanged.AddListener(box.OnItemValueChanged);
+			tabs = Group(mission, "tglPlay", "tglMoney", "tglSocial", "tglOthers");
+			(mission.tglPlay, mission.tglMoney, mission.tglSocial, mission.tglOthers) = (tabs[0], tabs[1], tabs[2], tabs[3]);
+			mission.tglPlay.onValueChanged.AddListener(mission.OnPlayValueChanged);
+			mission.tglMoney.onValueChanged.AddListener(mission.OnMoneyValueChanged);
+			mission.tglSocial.onValueChanged.AddListener(mission.OnSocialValueChanged);
+			mission.tglOthers.onValueChanged.AddListener(mission.OnOthersValueChanged);
+			// Friends: the tabs of the friends pop, of its friend list and recommendations and of a player's profile as
+			// the editor wires them (Group); the tab panels hidden until shown; the row prefabs out of sight; the
+			// profile's Facebook alert fading with a CanvasGroup.
+			var friends = Child<UIFriendsPop>(scene);
+			(friends.uiFriendList, friends.uiFriendRequestedList, friends.uiFriendRecentlyList, friends.uiFriendInviteList) = (Child<UIFriendList>(friends),
+				Hidden<UIFriendRequestedList>(friends), Hidden<UIFriendRecommendList>(friends), Hidden<UIFriendInviteList>(friends));
+			tabs = Group(friends, "tglFriend", "tglFriendRequested", "tglFriendRecently", "tglFriendInvite");
+			(friends.tglFriend, friends.tglFriendRequested, friends.tglFriendRecently, friends.tglFriendInvite) = (tabs[0], tabs[1], tabs[2], tabs[3]);
+			friends.tglFriend.onValueChanged.AddListener(friends.OnFriendListValueChanged);
+			friends.tglFriendRequested.onValueChanged.AddListener(friends.OnFriendRequestedValueChanged);
+			friends.tglFriendRecently.onValueChanged.AddListener(friends.OnFriendRecentlyValueChanged);
+			friends.tglFriendInvite.onValueChanged.AddListener(friends.OnFriendInviteValueChanged);
+			var friendList = friends.uiFriendList;
+			tabs = Group(friendList, "tglOnline", "tglActive", "tglAll");
+			(friendList.tglOnline, friendList.tglActive, friendList.tglAll) = (tabs[0], tabs[1], tabs[2]);
+			friendList.tglOnline.onValueChanged.AddListener(friendList.OnOnlineValueChanged);
+			friendList.tglActive.onValueChanged.AddListener(friendList.OnActiveValueChanged);
+			friendList.tglAll.onValueChanged.AddListener(friendList.OnAllValueChanged);
+			var recommend = friends.uiFriendRecentlyList;
+			tabs = Group(recommend, "tglRecently", "tglFacebook");
+			(recommend.tglRecently, recommend.tglFacebook) = (tabs[0], tabs[1]);
+			recommend.tglRecently.onValueChanged.AddListener(recommend.OnRecentlyValueChanged);
+			recommend.tglFacebook.onValueChanged.AddListener(recommend.OnFacebookValueChanged);
+			var other = Child<UIOtherUserInfoPop>(scene);
+			tabs = Group(other, "tglPlayerInfo", "tglPlayRecord");
+			(other.tglPlayerInfo, other.tglPlayRecord) = (tabs[0], tabs[1]);
+			other.tglPlayerInfo.onValueChanged.AddListener(other.OnPlayerInfoValueChanged);
+			other.tglPlayRecord.onValueChanged.AddListener(other.OnPlayRecordValueChanged);
+			(other.rtFacebookAlert = (RectTransform)Child<CanvasGroup>(other).transform).name = "rtFacebookAlert";
+			Child<UIInviteFBFriendsPop>(scene);
+			Child<UIInviteRoomPop>(scene);
+			Child<UIFriendListItem>(rows); Child<UIFriendRequestedListItem>(rows); Child<UIFriendRecommendListItem>(rows);
+			Child<UIFriendInviteListItem>(rows); Child<UIFriendRewardListItem>(rows);
+			// Rooms: the search pop before the list, so that a found room's row is the first on screen; the row
+			// prefabs out of sight (the popups' row fields get them); the toggles as the editor wires them, each
+			// group keeping one on (a ToggleGroup) and the tier toggles reloading the list.
+			Child<UIRoomSearchPop>(scene);
+			var roomList = Child<UIRoomListPop>(scene);
+			var prefabs = new GameObject("prefabs");
+			prefabs.SetActive(false);
+			prefabs.transform.SetParent(scene.transform, false);
+			Child<UIRoomListItem>(prefabs.transform);
+			Child<UIBuyinListItem>(prefabs.transform);
+			UnityEngine.UI.Toggle[] Group(Component pop, params string[] names)
+			{
+				var group = new UnityEngine.UI.Toggle[names.Length];
+				for (int i = 0; i < names.Length; i++)
+					(group[i] = Child<UnityEngine.UI.Toggle>(pop)).name = names[i];
+				foreach (var t in group)
+					t.onValueChanged.AddListener(on => { if (on) foreach (var o in group) if (o != t) o.isOn = false; });
+				return group;
+			}
+			var tiers = Group(roomList, "tglRookie", "tglExpert", "tglMaster");
+			(roomList.tglRookie, roomList.tglExpert, roomList.tglMaster) = (tiers[0], tiers[1], tiers[2]);
+			foreach (var t in tiers)
+				t.onValueChanged.AddListener(roomList.OnToggleValueChanged);
+			foreach (UIRoomMakePop pop in new UIRoomMakePop[] { Child<UIRoomMakePop>(scene), Child<UIPlayNowOptionPop>(scene) })
+			{
+				var speed = Group(pop, "tglNormal", "tglFast");
+				var seats = Group(pop, "tgl7Players", "tgl5Players");
+				(pop.tglNormal, pop.tglFast, pop.tgl7Players, pop.tgl5Players) = (speed[0], speed[1], seats[0], seats[1]);
+			}
+		};
+		SceneManager.table["Game"] = () =>
+		{
+			var scene = Root<UIGameScene>();
+			// Table: the game manager (it loads the table's prefab), the HUD with its invite panel hidden until an empty
+			// seat opens it, and the popups the seats open.
+			Child<BQGameManager>(scene);
+			Child<UIInvitePlayerPan>(Child<UIHudView>(scene)).gameObject.SetActive(false);
+			Child<UITableItemSelectPop>(scene); Child<UIMyInfoScalePop>(scene); Child<UIOtherUserInfoPop>(scene);
+		};
+		SceneManager.table["Tutorial"] = () =>
+		{
+			// Tutorial: the manager's sequences in order (the last by the name it compares), hidden until begun;
+			// the skip button that the scene loader shares; the two popups hidden until asked for.
+			var mgr = Root<BQTutorialMgr>();
+			T Part<T>(string name, bool shown) where T : BQTutorialSeq
+			{
+				var c = Child<T>(mgr);
+				c.name = name;
+				c.gameObject.SetActive(shown);
+				return c;
+			}
+			GameObject Obj(string name, bool shown)
+			{
+				var go = new GameObject(name);
+				go.transform.SetParent(mgr.transform, false);
+				go.SetActive(shown);
+				return go;
+			}
+			var loader = Part<BQTutseq_Sceneloader>("seq_0_loadgame", false);
+			mgr.seqs = new BQTutorialSeq[] { loader, Part<BQTutseq_Delay>("seq_1_delay", false),
+				Part<BQTutseq_Activeobject>("seq_2_lobby", false), Part<BQTutseq_Activeobject>("seq_3_complete", false) };
+			loader.skipbtn = mgr.skipbtn = Obj("skipbtn", true);
+			mgr.skippop = Obj("skippop", false);
+			mgr.endtutpop = Obj("endtutpop", false);
+		};
+		SceneManager.table["TutorialGame"] = () =>
+		{
+			// Tutorial: the scripted table. Its room info; the card-rank popup that two steps share; the chip that the pot
+			// stacks copy (with its Image); the seats (0 the owner, 1, 2 and 6 played), their players and bones; the
+			// owner's hand-power gauge that a step shares; the steps in order, bWait marking where the script waits.
+			var scene = Root<UITutorialScene>();
+			Child<BQTutorialHudView>(scene).curGameRoomInfo = new TutorialRoominfo { room_id = 1, buy_in = 100000, speed = "normal" };
+			var pop = Child<UICardRankPop>(scene);
+			pop.scrollRect = Child<UnityEngine.UI.ScrollRect>(pop);
+			var mode = Child<BQTutoMode_Classic>(scene);
+			var template = Child<BQChip>(mode);
+			template.name = "chip";
+			template.gameObject.AddComponent<UnityEngine.UI.Image>();
+			template.gameObject.SetActive(false);
+			var owner = Child<BQTutoOwnerPlayer_Classic>(mode);
+			Child<BQChanceTracker>(owner);
+			mode.otherPlayer = new BQTutoPlayer_Classic[7];
+			mode.otherPlayer[0] = owner;
+			for (int i = 1; i < 7; i++)
+				(mode.otherPlayer[i] = Child<BQTutoPlayer_Classic>(mode)).name = "seat_" + i;
+			TutoUserInfo Player(int id, string nick, int lv, long chip, int seat)
+			{
+				return new TutoUserInfo { IsItMe = id == 0, user_id = id, nick = nick, lv = lv, chip = chip, seatNum = seat };
+			}
+			mode.ownerplayerinfo = Player(0, "", 1, 100000, 0);
+			mode.otherplayerinfo = new TutoUserInfo[] { Player(1, "Rudy", 7, 85000, 1), Player(2, "Sinta", 12, 120000, 2), Player(3, "Agus", 4, 64000, 6) };
+			BQTutoMode_Classic.sTutorialplayerbone[] Bones(params int[] pips)
+			{
+				var bones = new BQTutoMode_Classic.sTutorialplayerbone[pips.Length / 2];
+				for (int i = 0; i < bones.Length; i++)
+					bones[i] = new BQTutoMode_Classic.sTutorialplayerbone { uppip = pips[2 * i], downpip = pips[2 * i + 1] };
+				return bones;
+			}
+			// Owner 8-6 and seat 2 8-6 split the pot; seat 1 7-3, seat 6 6-4.
+			mode.ownerplayerbones = Bones(1, 2, 2, 3, 3, 4, 4, 5);
+			mode.otherplayer1bones = Bones(1, 1, 0, 5, 2, 5, 3, 3);
+			mode.otherplayer2bones = Bones(0, 3, 1, 4, 0, 6, 0, 0);
+			mode.otherplayer3bones = Bones(6, 6, 2, 2, 1, 5, 3, 5);
+			T Step<T>(string name, bool wait) where T : BQGameTutseq
+			{
+				var step = Child<T>(mode);
+				step.name = name;
+				step.bWait = wait;
+				step.gameObject.AddComponent<CanvasGroup>();
+				step.gameObject.SetActive(false);
+				return step;
+			}
+			var arrange = Step<BQGameTutseq_Hightlight>("seq_5_arrange", true);
+			arrange.gameObject.AddComponent<BQRestoreBoneArray>().restorebones = mode.ownerplayerbones;
+			var ranks = Step<BQGameTutseq_ScrollUI>("seq_8_cardrank", false);
+			ranks.activetarget = new GameObject[] { pop.gameObject };
+			ranks.targetscrollui = pop.scrollRect.gameObject;
+			mode.seqs = new BQGameTutseq[] { Step<BQGameTutseq_Hightlight>("seq_0_welcome", false),
+				Step<BQGameTutseq_Handspower>("seq_1_handspower", true), Step<BQGameTutseq_Input>("seq_2_bet", false),
+				Step<BQGameTutseq_Input>("seq_3_check", true), Step<BQGameTutseq_Hightlight>("seq_4_pipscore", false), arrange,
+				Step<BQGameTutseq_Hightlight>("seq_6_openhands", true), Step<BQGameTutseq_Hudmenu>("seq_7_hudmenu", true), ranks,
+				Step<BQGameTutseq_ClearPop>("seq_9_closepop", false), Step<BQGameTutseq_Endseq>("seq_10_end", false) };
 		};
 	}
 

@@ -40,6 +40,7 @@ namespace Server
 			AddFriendHandlers();
 			AddRoomHandlers();
 			AddTableHandlers();
+			AddTutorialHandlers();
 
 			foreach (JsonElement a in Items(seed, "accounts")) {
 				Account acc = AddAccount(Str(a, "account", null), Str(a, "type_account", "guest"), Str(a, "nick", null), a);
@@ -56,10 +57,19 @@ namespace Server
 
 		// Each part of the game adds its commands' handlers, in a file of its own.
 		partial void AddLobbyHandlers();
+		// The lobby part's login-time work (rewards, event info, notices), before the welcome reply.
+		partial void OnLobbyLogin(Session s, ISFSObject welcome);
 		partial void AddShopHandlers();
 		partial void AddFriendHandlers();
 		partial void AddRoomHandlers();
 		partial void AddTableHandlers();
+		// The table keeps its seats: a player entering a game room is seated, one leaving frees the seat.
+		partial void OnTableEnter(Session s, ServerRoom room, bool asSpectator);
+		partial void OnTableLeave(Session s, ServerRoom room);
+		partial void AddTutorialHandlers();
+
+		// Told of each game login right after its welcome: a part may push what its screens need from the start.
+		public event Action<Session> AfterLogin;
 
 		public string Host { get; private set; }
 		public int Port { get; private set; }
@@ -181,7 +191,9 @@ namespace Server
 			w.PutBool("ximpay", Bool(welcome, "ximpay", false));
 			w.PutUtfString("ximpay_url", Str(welcome, "ximpay_url", ""));
 			w.PutUtfString("eventnews_url", Str(welcome, "eventnews_url", ""));
+			OnLobbyLogin(s, w);
 			SendToUser(s, "welcome_to_domino_99", w);
+			if (AfterLogin != null) AfterLogin(s);
 		}
 
 		// Finds or makes the account named by the login params: a guest by device_id, a Facebook user by fb_token.
@@ -294,6 +306,7 @@ namespace Server
 			s.Client.RoomJoin(room.ToData(true));
 			foreach (Session o in others) o.Client.UserEnterRoom(room.Id, s.ToData(asSpectator));
 			CountChanged(room);
+			OnTableEnter(s, room, asSpectator);
 		}
 
 		public void Leave(Session s, ServerRoom room) {
@@ -302,6 +315,7 @@ namespace Server
 			room.Players.Remove(s);
 			room.Spectators.Remove(s);
 			s.Rooms.Remove(room);
+			OnTableLeave(s, room);
 			if (room.RemoveWhenEmpty && room.Everyone.Count == 0) {
 				rooms.Remove(room);
 				foreach (Session o in GameSessions()) o.Client.RoomRemove(room.Id);
@@ -380,15 +394,15 @@ namespace Server
 		}
 
 		//--------------------------------------------------------------------------------------------------
-		// Hand-in: "user <account|*> cmd <name> [json]", "user <account|*> vars <json>",
+		// Hand-in: "user <account|*> cmd <name> [json]", "user <account|*> vars <json>", "user <account|*> drop" (a lost connection),
 		// "room <id|name> cmd <name> [json]", "room <id|name> vars <json>", "log". Returns "ok" or "error: ...".
 
 		public string HandIn(string line) {
 			try {
 				List<string> w = Words(line, 4);
 				if (w.Count == 1 && w[0] == "log") return received.Count > 0 ? string.Join("\n", received) : "(none)";
-				if (w.Count < 3 || (w[2] != "cmd" && w[2] != "vars")) {
-					return "error: expected user <account|*> cmd <name> <json> | user <account|*> vars <json> | room <id|name> cmd|vars ... | log";
+				if (w.Count < 3 || (w[2] != "cmd" && w[2] != "vars" && w[2] != "drop")) {
+					return "error: expected user <account|*> cmd <name> <json> | user <account|*> vars <json> | user <account|*> drop | room <id|name> cmd|vars ... | log";
 				}
 				string rest = w.Count > 3 ? w[3] : "";
 				List<string> cmd = Words(rest, 2);
@@ -403,6 +417,10 @@ namespace Server
 					if (targets.Count == 0) return "error: no account " + w[1];
 					if (w[2] == "vars") {
 						foreach (Account a in targets) SetUserVars(a, SfsJson.ToSFSObject(rest, a.Vars));
+						return "ok";
+					}
+					if (w[2] == "drop") {
+						foreach (Session s in sessions.FindAll(x => x.Account != null && targets.Contains(x.Account))) Kick(s, ClientDisconnectionReason.UNKNOWN);
 						return "ok";
 					}
 					SFSObject data = SfsJson.ToSFSObject(cmdJson);

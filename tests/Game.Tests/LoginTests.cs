@@ -11,7 +11,7 @@ public class LoginTests : Play
 		UserInfo me = BQSingleton<BQDataManager>.Instance.myUserInfo;
 		Assert.Equal(PlayerPrefs.GetString("bq_account"), me.user_account);
 		Assert.Equal("guest", PlayerPrefs.GetString("bq_acc_type"));
-		Assert.Equal(100000, me.chip);
+		Assert.Equal(150000, me.chip);
 		Assert.True(BQSingleton<BQDataManager>.Instance.HasWelcomeBonus);
 		Assert.Empty(Engine.errors);
 	}

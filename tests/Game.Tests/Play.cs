@@ -15,6 +15,7 @@ public abstract class Play : IDisposable
 	protected Play()
 	{
 		Engine.Reset();
+		Facebook.Unity.FB.LogOut();
 		PlayerPrefs.path = Path.Combine(Path.GetTempPath(), "bq-prefs-" + Guid.NewGuid() + ".json");
 		Scenes.Register();
 		server = Scenes.StartServer();

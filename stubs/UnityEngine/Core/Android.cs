@@ -21,7 +21,7 @@ namespace UnityEngine
 		public void CallStatic(string methodName, params object[] args)
 		{
 			if (methodName == "openWebView")
-				webView = string.Join(" ", args, 1, args.Length - 1);
+				webView = string.Join(" ", Array.ConvertAll(args, a => Convert.ToString(a)), 1, args.Length - 1);
 			else if (methodName == "closeWebView")
 				webView = null;
 		}

@@ -17,6 +17,7 @@ namespace UnityEngine
 		public Component GetComponent(Type type) { return owner.GetComponent(type); }
 		public T[] GetComponents<T>() { return owner.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() { return owner.GetComponentInChildren<T>(); }
+		public T GetComponentInChildren<T>(bool includeInactive) { T[] all = owner.GetComponentsInChildren<T>(includeInactive); return all.Length > 0 ? all[0] : default(T); }
 		public T[] GetComponentsInChildren<T>() { return owner.GetComponentsInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return owner.GetComponentsInChildren<T>(includeInactive); }
 		public T GetComponentInParent<T>() { return owner.GetComponentInParent<T>(); }
@@ -122,7 +123,10 @@ namespace UnityEngine
 			while (!done && stack.Count > 0)
 			{
 				IEnumerator top = stack.Peek();
-				if (!top.MoveNext())
+				bool more = top.MoveNext();
+				if (done)
+					return;	// it stopped itself (StopAllCoroutines, StopCoroutine) as it ran
+				if (!more)
 				{
 					stack.Pop();
 					continue;

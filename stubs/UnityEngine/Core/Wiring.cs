@@ -43,6 +43,7 @@ namespace UnityEngine
 
 		/// While a scene or prefab is built, wiring waits until all of its placed objects are there.
 		static List<Component> deferred;
+		static Component[] scenePlaced;
 
 		internal static void Build(Action build, Func<IEnumerable<Component>> placed)
 		{
@@ -54,9 +55,16 @@ namespace UnityEngine
 				List<Component> waiting = deferred;
 				deferred = outer;
 				Component[] all = placed().ToArray();
-				foreach (Component c in waiting)
-					if (!c.destroyed)
-						Wire(c, all);
+				// The blanks made meanwhile are the scene's too: their fields also find its placed objects.
+				Component[] outerPlaced = scenePlaced;
+				scenePlaced = all;
+				try
+				{
+					foreach (Component c in waiting)
+						if (!c.destroyed)
+							Wire(c, all);
+				}
+				finally { scenePlaced = outerPlaced; }
 			}
 		}
 
@@ -72,6 +80,7 @@ namespace UnityEngine
 			}
 			if (depth > 8)
 				return;
+			placed = placed ?? scenePlaced;
 			depth++;
 			try
 			{
@@ -86,7 +95,7 @@ namespace UnityEngine
 						if (value as Object == null)
 						{
 							Component[] same = Placed(placed, ft, c);
-							f.SetValue(c, same.Length == 1 ? same[0] : Blank(ft, f.Name, c.gameObject));
+							f.SetValue(c, Named(c, f.Name, ft) ?? (same.Length == 1 ? same[0] : Blank(ft, f.Name, c.gameObject)));
 						}
 					}
 					else if (ft.IsArray && value == null)
@@ -97,7 +106,7 @@ namespace UnityEngine
 						Component[] same = Placed(placed, ft.GetElementType(), c);
 						for (int i = 0; i < arr.Length; i++)
 							if (arr.GetValue(i) as Object == null)
-								arr.SetValue(same.Length == arr.Length ? same[i] : Blank(ft.GetElementType(), f.Name + "_" + i, c.gameObject), i);
+								arr.SetValue(Named(c, f.Name + "_" + i, ft.GetElementType()) ?? (same.Length == arr.Length ? same[i] : Blank(ft.GetElementType(), f.Name + "_" + i, c.gameObject)), i);
 					}
 					else if (value == null && ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
 						f.SetValue(c, Activator.CreateInstance(ft));
@@ -112,6 +121,15 @@ namespace UnityEngine
 				return new Component[0];
 			Component[] exact = placed.Where(p => p.GetType() == t && p != self).ToArray();
 			return exact.Length > 0 ? exact : placed.Where(p => t.IsInstanceOfType(p) && p != self).ToArray();
+		}
+
+		/// A child that a prefab names after the field (as its blank would be named) is what the field points at.
+		static Object Named(Component c, string name, Type t)
+		{
+			foreach (Transform child in c.transform.children)
+				if (child.gameObject.name == name)
+					return t == typeof(GameObject) ? child.gameObject : child.gameObject.GetComponent(t) as Object;
+			return null;
 		}
 
 		static Object Blank(Type t, string name, GameObject owner)
@@ -251,6 +269,9 @@ namespace UnityEngine
 		static GameObject BuildPrefab(JsonObject node, Transform parent)
 		{
 			var go = new GameObject((string)node["name"] ?? "prefab");
+			// A nested prefab: {"name": .., "prefab": "<path>"} builds that prefab's objects here, under this name.
+			if (node["prefab"] != null)
+				node = (JsonObject)JsonNode.Parse(System.IO.File.ReadAllText(System.IO.Path.Combine(Resources.Root, (string)node["prefab"] + ".json")));
 			go.isAsset = true;
 			if (parent != null)
 				go.transform.SetParent(parent, false);
@@ -287,11 +308,16 @@ namespace UnityEngine
 			{
 				if (top && (kv.Key == "type" || kv.Key == "name" || kv.Key == "components" || kv.Key == "children" || kv.Key == "active"))
 					continue;
-				FieldInfo f = AllFields(target.GetType()).FirstOrDefault(x => x.Name == kv.Key && !x.IsStatic)
-					?? throw new ArgumentException(target.GetType().Name + " has no field " + kv.Key);
+				if (!fieldsByName.TryGetValue((target.GetType(), kv.Key), out FieldInfo f))
+					fieldsByName[(target.GetType(), kv.Key)] = f = AllFields(target.GetType()).FirstOrDefault(x => x.Name == kv.Key && !x.IsStatic);
+				if (f == null)
+					throw new ArgumentException(target.GetType().Name + " has no field " + kv.Key);
 				f.SetValue(target, Convert(kv.Value, f.FieldType));
 			}
 		}
+
+		// Found once for each type and name: a large asset sets the same few fields many times.
+		static readonly Dictionary<(Type, string), FieldInfo> fieldsByName = new Dictionary<(Type, string), FieldInfo>();
 
 		/// JSON to a field's type; a number where an array is wanted gives an array of that size.
 		internal static object Convert(JsonNode n, Type t)
@@ -300,6 +326,10 @@ namespace UnityEngine
 				return t.IsValueType ? Activator.CreateInstance(t) : null;
 			if (t.IsEnum)
 				return n is JsonValue ev && ev.TryGetValue(out string en) ? Enum.Parse(t, en) : Enum.ToObject(t, (long)n);
+			if (t == typeof(int))
+				return (int)n;
+			if (t == typeof(float))
+				return (float)n;
 			if (t == typeof(string) || t.IsPrimitive || t == typeof(decimal))
 				return System.Text.Json.JsonSerializer.Deserialize(n, t);
 			if (typeof(Object).IsAssignableFrom(t))
