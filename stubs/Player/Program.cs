@@ -181,6 +181,8 @@ public static class Program
 				shown.Add(tg.isOn ? "[x]" : "[ ]");
 			else if (c is Selectable s && !s.interactable)
 				shown.Add("(disabled)");
+			else if (c is Image img && img.enabled && img.sprite != null)
+				shown.Add("[" + img.sprite.name + "]");
 			else if (c.GetType().Assembly != typeof(GameObject).Assembly)
 				shown.Add("<" + c.GetType().Name + ">");
 		}

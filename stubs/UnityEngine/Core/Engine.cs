@@ -106,7 +106,11 @@ namespace UnityEngine
 		public static void Reset()
 		{
 			foreach (GameObject go in objects.ToArray())
+			{
 				go.destroyed = true;
+				foreach (Component c in go.components)
+					c.destroyed = true;
+			}
 			objects.Clear(); behaviours.Clear(); pending.Clear(); coroutines.Clear(); invokes.Clear();
 			destroyQueue.Clear(); tickers.Clear(); errors.Clear();
 			time = 0; frameCount = 0; suspend = 0;
