@@ -929,7 +929,12 @@ public class UIBaseScene : MonoBehaviour
 		}
 		bTableReady = true;
 		BQGameMode.active.NetworkRoomCreated();
-		BQGameMode.active.ApplyRoomVariableAtJoinTime();
+		// An empty table has no dealer to stand by with: its seats are set out as a change of user_seats.
+		List<sUserSeat> seats = BQSingleton<BQDataManager>.Instance.curGameRoomInfo.user_seats;
+		if (seats == null || seats.Count == 0)
+			BQGameMode.active.OnServerCmd_RoomVarUpdate(new List<string> { "user_seats" });
+		else
+			BQGameMode.active.ApplyRoomVariableAtJoinTime();
 	}
 
 	public void SendToServer_InviteRoom(string strAccount)

@@ -156,10 +156,12 @@ public static class Scenes
 		{
 			var scene = Root<UIGameScene>();
 			// Table: the game manager (it loads the table's prefab), the HUD with its invite panel hidden until an empty
-			// seat opens it, and the popups the seats open.
+			// seat opens it, and the popups the seats open (a profile's Facebook alert fading with a CanvasGroup).
 			Child<BQGameManager>(scene);
 			Child<UIInvitePlayerPan>(Child<UIHudView>(scene)).gameObject.SetActive(false);
-			Child<UITableItemSelectPop>(scene); Child<UIMyInfoScalePop>(scene); Child<UIOtherUserInfoPop>(scene);
+			Child<UITableItemSelectPop>(scene); Child<UIMyInfoScalePop>(scene);
+			var profile = Child<UIOtherUserInfoPop>(scene);
+			(profile.rtFacebookAlert = (RectTransform)Child<CanvasGroup>(profile).transform).name = "rtFacebookAlert";
 		};
 		SceneManager.table["Tutorial"] = () =>
 		{

@@ -21,7 +21,8 @@ namespace Server
 			handlers["use_table_item"] = OnUseTableItem;
 		}
 
-		// A game room's table variables, made when missing: nobody seated, standing by, the dealer (boss) and the turn at 0.
+		// A game room's table variables, made when missing: nobody seated, standing by, the dealer (boss) and the turn at 0,
+		// nothing bet and no pots.
 		partial void OnTableEnter(Session s, ServerRoom room, bool asSpectator) {
 			if (!room.IsGame || s.Account == null) return;
 			SFSObject changed = new SFSObject();
@@ -29,6 +30,8 @@ namespace Server
 			if (!room.Vars.ContainsKey("game_status")) changed.PutUtfString("game_status", "STAND_BY");
 			if (!room.Vars.ContainsKey("boss_seat")) changed.PutInt("boss_seat", 0);
 			if (!room.Vars.ContainsKey("current_turn_seat")) changed.PutInt("current_turn_seat", 0);
+			if (!room.Vars.ContainsKey("current_bet_amount")) changed.PutSFSObject("current_bet_amount", ChipVar(0).GetSFSObject("chip"));
+			if (!room.Vars.ContainsKey("betting_pots")) changed.PutSFSObject("betting_pots", new SFSObject());
 			if (changed.Size() > 0) SetRoomVars(room, changed);
 			if (asSpectator || SeatOf(room, s) >= 0) return;
 			for (int i = 0; i < MaxPlayer(room); i++) {

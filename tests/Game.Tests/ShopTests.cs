@@ -164,10 +164,10 @@ public class ShopTests : Play
 		UIMainLobbyView.active.OnBoxBtn();
 		Engine.Run(1f);
 		UIBoxMessageListItem msg = Rows<UIBoxMessageListItem>().Single();
-		Assert.Contains("Domino 99</b></color> sent you a message", msg.txtContents.text);
+		Assert.Contains("The Dealer</b></color> sent you a message", msg.txtContents.text);
 		msg.OnReadBtn();
 		Engine.Run(0.5f);
-		Assert.Equal("Welcome to Domino 99! Your first gifts are waiting in the gift box.", UIBoxMessagePop.active.txtBody.text);
+		Assert.Equal("Welcome! Your first gifts are waiting in the gift box.", UIBoxMessagePop.active.txtBody.text);
 		Assert.True(msg.btnRead_Done.gameObject.activeSelf);
 		UIBoxMessagePop.active.OnCloseBtn();
 		msg.OnDeleteBtn();

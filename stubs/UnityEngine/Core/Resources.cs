@@ -38,6 +38,14 @@ namespace UnityEngine
 			if (Directory.Exists(dir))
 				foreach (string file in Directory.GetFiles(dir, "*.json", SearchOption.AllDirectories).OrderBy(f => f, StringComparer.Ordinal))
 					all.Add(Load(Path.GetRelativePath(Root, file)[..^5].Replace('\\', '/')));
+			else if (Load(path) is Texture2D sheet)
+			{
+				// A sliced texture: the sprites cut from it, named <texture>_<n> as the editor names them.
+				for (int i = 0; i < sheet.sprites.Length; i++)
+					if (sheet.sprites[i] == null)
+						sheet.sprites[i] = new Sprite { name = sheet.name + "_" + i };
+				all.AddRange(sheet.sprites);
+			}
 			return all.Where(type.IsInstanceOfType).ToArray();
 		}
 
