@@ -19,6 +19,7 @@ public class UIBaseScene : MonoBehaviour
 	public UIMessagePop uiMessagePop;
 	public UISendMessagePop uiSendMessagePop;
 	public UIOptionPop uiOptionPop;
+	public UIWaitingPop uiWaitingPop;
 
 	protected List<UIBasePop> listPopup = new List<UIBasePop>();
 
@@ -60,6 +61,7 @@ public class UIBaseScene : MonoBehaviour
 			if (!listPopup.Contains(pop))
 				pop.gameObject.SetActive(false);
 		}
+		uiWaitingPop.ClearPop();
 	}
 
 	public virtual void Update()

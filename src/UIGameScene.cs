@@ -5,11 +5,13 @@ using Sfs2X.Core;
 using Sfs2X.Entities;
 using Sfs2X.Entities.Data;
 using Sfs2X.Requests;
+using SmartLocalization;
 
 /// <summary>
 /// The hub of the "Game" scene. It starts by doing what the lobby left in BQDataManager: make a
 /// room (bMakeGameRoom), or join curGameRoomInfo as a player or, with bAsSpectator, as a
-/// spectator. A quick join has joined before the scene changed.
+/// spectator, with the waiting pop shown until the server answers. A quick join has joined before
+/// the scene changed.
 /// </summary>
 public class UIGameScene : UIBaseScene
 {
@@ -38,6 +40,7 @@ public class UIGameScene : UIBaseScene
 		}
 		else if (dm.bMakeGameRoom)
 		{
+			uiWaitingPop.ActivePop(LanguageManager.Instance.GetTextValue("Network.Connecting"));
 			// The blind and buy-in of the chosen type come from the room type table.
 			Xl_RoomType.Data rt = dm.xlRoomType.GetData(dm.nMakeGameRoomType);
 			ISFSObject param = new SFSObject();
@@ -50,6 +53,7 @@ public class UIGameScene : UIBaseScene
 		}
 		else if (room != null)
 		{
+			uiWaitingPop.ActivePop(LanguageManager.Instance.GetTextValue("Network.Connecting"));
 			sfs.Send(new JoinRoomRequest(room.Id, null, null, dm.bAsSpectator));
 		}
 		else
@@ -62,6 +66,7 @@ public class UIGameScene : UIBaseScene
 	public override void OnRoomJoin(BaseEvent evt)
 	{
 		base.OnRoomJoin(evt);
+		uiWaitingPop.ClearPop();
 
 		SetRoomInfo();
 		StartCoroutine(StartTableCrtn());

@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Sfs2X.Entities;
+using SmartLocalization;
 
 /// <summary>
 /// Finds a game table by its id in the room list and shows it as a room list row, joined from
@@ -38,7 +39,7 @@ public class UIRoomSearchPop : UIBasePop
         }
         else
         {
-            UIBaseScene.active.ActiveOneBtnMessagePop("Room not found.", null, true);
+            UIBaseScene.active.ActiveOneBtnMessagePop(LanguageManager.Instance.GetTextValue("RoomSearch.NotFound"), null, true);
         }
     }
 

@@ -151,6 +151,14 @@ public static class Scenes
 				var seats = Group(pop, "tgl7Players", "tgl5Players");
 				(pop.tglNormal, pop.tglFast, pop.tgl7Players, pop.tgl5Players) = (speed[0], speed[1], seats[0], seats[1]);
 			}
+			// Widgets: the network indicator; the profile's tabs as the editor dresses them, a label coloured
+			// and an icon full while selected.
+			Child<UINetStatus>(scene);
+			foreach (var t in new[] { other.tglPlayerInfo, other.tglPlayRecord })
+			{
+				Child<UnityEngine.UI.Text>(t).name = "Label";
+				t.gameObject.AddComponent<ToggleTextColor>(); t.gameObject.AddComponent<ToggleIconAlpha>();
+			}
 		};
 		SceneManager.table["Game"] = () =>
 		{
@@ -160,8 +168,11 @@ public static class Scenes
 			Child<BQGameManager>(scene);
 			Child<UIInvitePlayerPan>(Child<UIHudView>(scene)).gameObject.SetActive(false);
 			Child<UITableItemSelectPop>(scene); Child<UIMyInfoScalePop>(scene);
+			Child<UIDisconnectWarningPop>(scene); Child<UIAlarmPop>(scene); Child<UIInviteRoomPop>(scene);
 			var profile = Child<UIOtherUserInfoPop>(scene);
 			(profile.rtFacebookAlert = (RectTransform)Child<CanvasGroup>(profile).transform).name = "rtFacebookAlert";
+			// Widgets: the network indicator.
+			Child<UINetStatus>(scene);
 		};
 		SceneManager.table["Tutorial"] = () =>
 		{
@@ -188,6 +199,10 @@ public static class Scenes
 			loader.skipbtn = mgr.skipbtn = Obj("skipbtn", true);
 			mgr.skippop = Obj("skippop", false);
 			mgr.endtutpop = Obj("endtutpop", false);
+			// Widgets: the skip button as the editor builds a button: its images tinted together, its label
+			// coloured while pressed, a click sound.
+			Child<UnityEngine.UI.Text>(mgr.skipbtn.transform).name = "Label";
+			mgr.skipbtn.AddComponent<MultiImageButton>(); mgr.skipbtn.AddComponent<ButtonTextColor>(); mgr.skipbtn.AddComponent<ClickSound>();
 		};
 		SceneManager.table["TutorialGame"] = () =>
 		{
