@@ -50,14 +50,6 @@ public class FriendsTests : Play
 		Assert.Empty(errors);
 	}
 
-	void LoginAsFacebook()
-	{
-		Engine.Start("Intro");
-		Engine.Run(0.5f);
-		UILoginView.active.OnFacebookLoginBtn();
-		Engine.Run(1f);
-		Assert.True(Loaded("Main"), Screen());
-	}
 
 	void OpenFriends(Func<UIFriendsPop, UnityEngine.UI.Toggle> tab = null)
 	{

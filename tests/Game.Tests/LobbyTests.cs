@@ -12,16 +12,7 @@ public class LobbyTests : Play
 	static bool Shown(Component c) { return c.gameObject.activeInHierarchy; }
 	static string Message { get { return UIBaseScene.active.uiOneBtnMessagePop.gameObject.activeSelf ? UIBaseScene.active.uiOneBtnMessagePop.txtMessage.text : null; } }
 
-	public LobbyTests() { FB.LogOut(); }
 
-	void LoginAsFacebook()
-	{
-		Engine.Start("Intro");
-		Engine.Run(0.5f);
-		UILoginView.active.OnFacebookLoginBtn();
-		Engine.Run(1f);
-		Assert.True(Loaded("Main"), Screen());
-	}
 
 	// A new start of the player on the same phone and server: the saved account signs in by itself.
 	void Restart()

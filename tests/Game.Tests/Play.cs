@@ -33,6 +33,16 @@ public abstract class Play : IDisposable
 	/// What the Player's `screen` prints: the active objects and their texts.
 	protected static string Screen() { return Program.Screen(); }
 
+	/// Loads Intro and logs in through the signed-in Facebook user; ends in Main with the prompt chain waiting.
+	protected void LoginAsFacebook()
+	{
+		Engine.Start("Intro");
+		Engine.Run(0.5f);
+		UILoginView.active.OnFacebookLoginBtn();
+		Engine.Run(1f);
+		Assert.True(Loaded("Main"), Screen());
+	}
+
 	/// Loads Intro and logs in as a guest, as a first start would after its tap; ends in Main.
 	protected void LoginAsGuest()
 	{

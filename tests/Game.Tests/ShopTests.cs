@@ -23,15 +23,6 @@ public class ShopTests : Play
 		base.Dispose();
 	}
 
-	// Buying and missions are for Facebook accounts (or judgement day); the lobby's prompt chain is left waiting.
-	void LoginAsFacebook()
-	{
-		Engine.Start("Intro");
-		Engine.Run(0.5f);
-		UILoginView.active.OnFacebookLoginBtn();
-		Engine.Run(1f);
-		Assert.True(Loaded("Main"), Screen());
-	}
 
 	void Vars(string json) { Assert.Equal("ok", server.HandIn("user " + Me + " vars " + json)); }
 
