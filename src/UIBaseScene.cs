@@ -883,7 +883,7 @@ public class UIBaseScene : MonoBehaviour
 		BQSingleton<BQDataManager>.Instance.bMakeGameRoom = false;
 		BQSingleton<BQDataManager>.Instance.IsRoomJoinError = false;
 		if (!BQSingleton<BQSceneManager>.Instance.IsGameScene())
-			BQSingleton<BQSceneManager>.Instance.ChangeScene("Game");
+			BQSingleton<BQSceneManager>.Instance.ChangeScene(LevelNames.lvGame);
 	}
 
 	/// <summary>
@@ -893,7 +893,7 @@ public class UIBaseScene : MonoBehaviour
 	{
 		BQSingleton<BQDataManager>.Instance.IsRoomJoinError = true;
 		if (BQSingleton<BQSceneManager>.Instance.IsGameScene())
-			BQSingleton<BQSceneManager>.Instance.ChangeScene("Main");
+			BQSingleton<BQSceneManager>.Instance.ChangeScene(LevelNames.lvMain);
 	}
 
 	/// <summary>
