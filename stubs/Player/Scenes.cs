@@ -65,11 +65,7 @@ public static class Scenes
 			Hidden<UIBoxMessageList>(box); Hidden<UIBoxGiftList>(box); Hidden<UIBoxItemList>(box);
 			(mission.uiMissionPlayList, mission.uiMissionMoneyList, mission.uiMissionSocialList, mission.uiMissionOthersList) =
 				(Hidden<UIMissionList>(mission), Hidden<UIMissionList>(mission), Hidden<UIMissionList>(mission), Hidden<UIMissionList>(mission));
-			var tabs = Group(shop, "tglChip", "tglDiamond", "tglTicket");
-			(shop.tglChip, shop.tglDiamond, shop.tglTicket) = (tabs[0], tabs[1], tabs[2]);
-			shop.tglChip.onValueChanged.AddListener(shop.OnChipValueChanged);
-			shop.tglDiamond.onValueChanged.AddListener(shop.OnDiamondValueChanged);
-			shop.tglTicket.onValueChanged.AddListener(shop.OnTicketValueChanged);
+			Group(shop, ("tglChip", shop.OnChipValueChanged), ("tglDiamond", shop.OnDiamondValueChanged), ("tglTicket", shop.OnTicketValueChanged));
 			Transform Top(string name, float x)	// a balance at the top, where a claimed gift's icon flies to
 			{
 				var t = new GameObject(name).transform;
@@ -78,45 +74,23 @@ public static class Scenes
 				return t;
 			}
 			(box.trTopTicket, box.trTopDiamond, box.trTopChip) = (Top("trTopTicket", -200), Top("trTopDiamond", 0), Top("trTopChip", 200));
-			tabs = Group(box, "tglMessage", "tglGift", "tglItem");
-			(box.tglMessage, box.tglGift, box.tglItem) = (tabs[0], tabs[1], tabs[2]);
-			box.tglMessage.onValueChanged.AddListener(box.OnMessageValueChanged);
-			box.tglGift.onValueChanged.AddListener(box.OnGiftValueChanged);
-			box.tglItem.onValueChanged.AddListener(box.OnItemValueChanged);
-			tabs = Group(mission, "tglPlay", "tglMoney", "tglSocial", "tglOthers");
-			(mission.tglPlay, mission.tglMoney, mission.tglSocial, mission.tglOthers) = (tabs[0], tabs[1], tabs[2], tabs[3]);
-			mission.tglPlay.onValueChanged.AddListener(mission.OnPlayValueChanged);
-			mission.tglMoney.onValueChanged.AddListener(mission.OnMoneyValueChanged);
-			mission.tglSocial.onValueChanged.AddListener(mission.OnSocialValueChanged);
-			mission.tglOthers.onValueChanged.AddListener(mission.OnOthersValueChanged);
+			Group(box, ("tglMessage", box.OnMessageValueChanged), ("tglGift", box.OnGiftValueChanged), ("tglItem", box.OnItemValueChanged));
+			Group(mission, ("tglPlay", mission.OnPlayValueChanged), ("tglMoney", mission.OnMoneyValueChanged),
+				("tglSocial", mission.OnSocialValueChanged), ("tglOthers", mission.OnOthersValueChanged));
 			// Friends: the tabs of the friends pop, of its friend list and recommendations and of a player's profile as
 			// the editor wires them (Group); the tab panels hidden until shown; the row prefabs out of sight; the
 			// profile's Facebook alert fading with a CanvasGroup.
 			var friends = Child<UIFriendsPop>(scene);
 			(friends.uiFriendList, friends.uiFriendRequestedList, friends.uiFriendRecentlyList, friends.uiFriendInviteList) = (Child<UIFriendList>(friends),
 				Hidden<UIFriendRequestedList>(friends), Hidden<UIFriendRecommendList>(friends), Hidden<UIFriendInviteList>(friends));
-			tabs = Group(friends, "tglFriend", "tglFriendRequested", "tglFriendRecently", "tglFriendInvite");
-			(friends.tglFriend, friends.tglFriendRequested, friends.tglFriendRecently, friends.tglFriendInvite) = (tabs[0], tabs[1], tabs[2], tabs[3]);
-			friends.tglFriend.onValueChanged.AddListener(friends.OnFriendListValueChanged);
-			friends.tglFriendRequested.onValueChanged.AddListener(friends.OnFriendRequestedValueChanged);
-			friends.tglFriendRecently.onValueChanged.AddListener(friends.OnFriendRecentlyValueChanged);
-			friends.tglFriendInvite.onValueChanged.AddListener(friends.OnFriendInviteValueChanged);
+			Group(friends, ("tglFriend", friends.OnFriendListValueChanged), ("tglFriendRequested", friends.OnFriendRequestedValueChanged),
+				("tglFriendRecently", friends.OnFriendRecentlyValueChanged), ("tglFriendInvite", friends.OnFriendInviteValueChanged));
 			var friendList = friends.uiFriendList;
-			tabs = Group(friendList, "tglOnline", "tglActive", "tglAll");
-			(friendList.tglOnline, friendList.tglActive, friendList.tglAll) = (tabs[0], tabs[1], tabs[2]);
-			friendList.tglOnline.onValueChanged.AddListener(friendList.OnOnlineValueChanged);
-			friendList.tglActive.onValueChanged.AddListener(friendList.OnActiveValueChanged);
-			friendList.tglAll.onValueChanged.AddListener(friendList.OnAllValueChanged);
+			Group(friendList, ("tglOnline", friendList.OnOnlineValueChanged), ("tglActive", friendList.OnActiveValueChanged), ("tglAll", friendList.OnAllValueChanged));
 			var recommend = friends.uiFriendRecentlyList;
-			tabs = Group(recommend, "tglRecently", "tglFacebook");
-			(recommend.tglRecently, recommend.tglFacebook) = (tabs[0], tabs[1]);
-			recommend.tglRecently.onValueChanged.AddListener(recommend.OnRecentlyValueChanged);
-			recommend.tglFacebook.onValueChanged.AddListener(recommend.OnFacebookValueChanged);
+			Group(recommend, ("tglRecently", recommend.OnRecentlyValueChanged), ("tglFacebook", recommend.OnFacebookValueChanged));
 			var other = Child<UIOtherUserInfoPop>(scene);
-			tabs = Group(other, "tglPlayerInfo", "tglPlayRecord");
-			(other.tglPlayerInfo, other.tglPlayRecord) = (tabs[0], tabs[1]);
-			other.tglPlayerInfo.onValueChanged.AddListener(other.OnPlayerInfoValueChanged);
-			other.tglPlayRecord.onValueChanged.AddListener(other.OnPlayRecordValueChanged);
+			var profileTabs = Group(other, ("tglPlayerInfo", other.OnPlayerInfoValueChanged), ("tglPlayRecord", other.OnPlayRecordValueChanged));
 			(other.rtFacebookAlert = (RectTransform)Child<CanvasGroup>(other).transform).name = "rtFacebookAlert";
 			Child<UIInviteFBFriendsPop>(scene);
 			Child<UIInviteRoomPop>(scene);
@@ -132,29 +106,32 @@ public static class Scenes
 			prefabs.transform.SetParent(scene.transform, false);
 			Child<UIRoomListItem>(prefabs.transform);
 			Child<UIBuyinListItem>(prefabs.transform);
-			UnityEngine.UI.Toggle[] Group(Component pop, params string[] names)
+			// A group of toggles, one on at a time, each named after the pop's field (the wiring points the field at
+			// it) and calling the pop's listener, as the editor wires them.
+			UnityEngine.UI.Toggle[] Group(Component pop, params (string field, UnityEngine.Events.UnityAction<bool> listener)[] tabs)
 			{
-				var group = new UnityEngine.UI.Toggle[names.Length];
-				for (int i = 0; i < names.Length; i++)
-					(group[i] = Child<UnityEngine.UI.Toggle>(pop)).name = names[i];
-				foreach (var t in group)
+				var group = new UnityEngine.UI.Toggle[tabs.Length];
+				for (int i = 0; i < tabs.Length; i++)
+					(group[i] = Child<UnityEngine.UI.Toggle>(pop)).name = tabs[i].field;
+				for (int i = 0; i < tabs.Length; i++)
+				{
+					var t = group[i];
 					t.onValueChanged.AddListener(on => { if (on) foreach (var o in group) if (o != t) o.isOn = false; });
+					if (tabs[i].listener != null)
+						t.onValueChanged.AddListener(tabs[i].listener);
+				}
 				return group;
 			}
-			var tiers = Group(roomList, "tglRookie", "tglExpert", "tglMaster");
-			(roomList.tglRookie, roomList.tglExpert, roomList.tglMaster) = (tiers[0], tiers[1], tiers[2]);
-			foreach (var t in tiers)
-				t.onValueChanged.AddListener(roomList.OnToggleValueChanged);
+			Group(roomList, ("tglRookie", roomList.OnToggleValueChanged), ("tglExpert", roomList.OnToggleValueChanged), ("tglMaster", roomList.OnToggleValueChanged));
 			foreach (UIRoomMakePop pop in new UIRoomMakePop[] { Child<UIRoomMakePop>(scene), Child<UIPlayNowOptionPop>(scene) })
 			{
-				var speed = Group(pop, "tglNormal", "tglFast");
-				var seats = Group(pop, "tgl7Players", "tgl5Players");
-				(pop.tglNormal, pop.tglFast, pop.tgl7Players, pop.tgl5Players) = (speed[0], speed[1], seats[0], seats[1]);
+				Group(pop, ("tglNormal", null), ("tglFast", null));
+				Group(pop, ("tgl7Players", null), ("tgl5Players", null));
 			}
 			// Widgets: the network indicator; the profile's tabs as the editor dresses them, a label coloured
 			// and an icon full while selected.
 			Child<UINetStatus>(scene);
-			foreach (var t in new[] { other.tglPlayerInfo, other.tglPlayRecord })
+			foreach (var t in profileTabs)
 			{
 				Child<UnityEngine.UI.Text>(t).name = "Label";
 				t.gameObject.AddComponent<ToggleTextColor>(); t.gameObject.AddComponent<ToggleIconAlpha>();
