@@ -513,8 +513,8 @@ public class UIBaseScene : MonoBehaviour
 	{
 		if (LobbyError(param))
 			return;
-		FriendInfo friendInfo = ReadFriendInfo(param.GetSFSObject("profile"));
-		PlayRecordInfo recordInfo = ReadPlayRecord(param.GetSFSObject("play_record"));
+		FriendInfo friendInfo = ReadInfo<FriendInfo>(param.GetSFSObject("profile"));
+		PlayRecordInfo recordInfo = ReadInfo<PlayRecordInfo>(param.GetSFSObject("play_record"));
 		UIMyInfoScalePop myInfoPop = UIMyInfoSlidingPop.active != null ? UIMyInfoSlidingPop.active : UIMyInfoScalePop.active;
 		if (friendInfo.account != BQSingleton<BQDataManager>.Instance.myUserInfo.user_account)
 		{
@@ -523,33 +523,6 @@ public class UIBaseScene : MonoBehaviour
 		}
 		else if (myInfoPop != null)
 			myInfoPop.SetInfo(friendInfo, recordInfo);
-	}
-
-	// A profile or a friend row, under FriendInfo's names; a missing key reads as 0, false or null.
-	protected static FriendInfo ReadFriendInfo(ISFSObject data)
-	{
-		FriendInfo f = new FriendInfo();
-		f.uuid = data.GetUtfString("uuid"); f.friend_id = data.GetLong("friend_id");
-		f.account = data.GetUtfString("account"); f.nick = data.GetUtfString("nick");
-		f.type_account = data.GetUtfString("type_account");
-		f.level = data.GetInt("level"); f.exp = data.GetInt("exp"); f.exp_max = data.GetInt("exp_max");
-		f.chip = data.GetLong("chip"); f.diamond = data.GetInt("diamond"); f.vip_level = data.GetInt("vip_level");
-		f.like_count = data.GetInt("like_count"); f.friend_count = data.GetInt("friend_count");
-		f.last_login_ago = data.GetLong("last_login_ago"); f.friend_room_id = data.GetInt("friend_room_id");
-		f.is_likeable = data.GetBool("is_likeable"); f.is_blocked = data.GetBool("is_blocked"); f.is_online = data.GetBool("is_online");
-		f.is_sendable_ticket = data.GetBool("is_sendable_ticket"); f.is_friend = data.GetBool("is_friend");
-		return f;
-	}
-
-	protected static PlayRecordInfo ReadPlayRecord(ISFSObject data)
-	{
-		PlayRecordInfo r = new PlayRecordInfo();
-		r.hand_count = data.GetInt("hand_count"); r.tournament_won = data.GetInt("tournament_won");
-		r.win_count = data.GetInt("win_count"); r.win_rate = data.GetInt("win_rate");
-		r.top_buy_in = data.GetLong("top_buy_in"); r.top_won_pot = data.GetLong("top_won_pot");
-		r.best_hand = data.GetInt("best_hand"); r.raise_freq = data.GetInt("raise_freq");
-		r.fold_at_3_pct = data.GetInt("fold_at_3_pct"); r.fold_at_4_pct = data.GetInt("fold_at_4_pct");
-		return r;
 	}
 
 	// Both replies carry the wheel's state: wheel_info opens the wheel, spin_wheel turns it to the server's stop.
@@ -606,7 +579,7 @@ public class UIBaseScene : MonoBehaviour
 		else if (cmd == "friend_requested")
 		{
 			alarm.alarmType = BQGlobal.eAlarmType.AT_REQUEST_FRIEND;
-			alarm.friendInfo = ReadFriendInfo(param);
+			alarm.friendInfo = ReadInfo<FriendInfo>(param);
 		}
 		else
 		{
@@ -724,7 +697,8 @@ public class UIBaseScene : MonoBehaviour
 		SendExtension("google_purchase", param);
 	}
 
-	// The server's records carry the public fields of the client's classes under the same names.
+	// The server's records carry the public fields of the client's classes under the same names; a missing key
+	// leaves the field as the class sets it.
 	static T ReadInfo<T>(ISFSObject obj) where T : new()
 	{
 		T info = new T();
@@ -771,11 +745,11 @@ public class UIBaseScene : MonoBehaviour
 			ISFSArray friends = param.GetSFSArray("friends");
 			for (int i = 0; i < friends.Size(); i++)
 			{
-				FriendInfo fi = ReadFriendInfo(friends.GetSFSObject(i));
+				FriendInfo fi = ReadInfo<FriendInfo>(friends.GetSFSObject(i));
 				dm.friendList[fi.account] = fi;
 			}
-			ReadFriendInfos(param.GetSFSArray("requested"), dm.friendRequestedList);
-			ReadFriendInfos(param.GetSFSArray("recent"), dm.friendRecentlyList);
+			ReadInfoList(dm.friendRequestedList, param, "requested");
+			ReadInfoList(dm.friendRecentlyList, param, "recent");
 			foreach (string account in param.GetUtfStringArray("requested_accounts"))
 				dm.requestedAccountList[account] = account;
 
@@ -822,23 +796,17 @@ public class UIBaseScene : MonoBehaviour
 			case "block_user":
 			case "unblock_user":
 				if (bOtherPopOpen)
-					UIOtherUserInfoPop.active.uiOtherPlayerInfoPan.SetInfo(ReadFriendInfo(param.GetSFSObject("profile")));
+					UIOtherUserInfoPop.active.uiOtherPlayerInfoPan.SetInfo(ReadInfo<FriendInfo>(param.GetSFSObject("profile")));
 				break;
 			case "room_invitation":
 				Sfs2X.Entities.Room room = BQSingleton<BQNetManager>.Instance.smartFox.GetRoomById(param.GetInt("room_id"));
 				if (room != null && UIInviteRoomPop.active != null)
-					UIInviteRoomPop.active.SetInfo(ReadFriendInfo(param.GetSFSObject("friend")), new RoomInfo(room));
+					UIInviteRoomPop.active.SetInfo(ReadInfo<FriendInfo>(param.GetSFSObject("friend")), new RoomInfo(room));
 				break;
 		}
 
 		if ((param.ContainsKey("friends") || cmd == "friend_request") && UIFriendsPop.active != null && UIFriendsPop.active.gameObject.activeInHierarchy)
 			UIFriendsPop.active.SetInfo();
-	}
-
-	static void ReadFriendInfos(ISFSArray arr, List<FriendInfo> list)
-	{
-		for (int i = 0; i < arr.Size(); i++)
-			list.Add(ReadFriendInfo(arr.GetSFSObject(i)));
 	}
 
 	/// <summary>
