@@ -96,9 +96,8 @@ public static class Scenes
 			Child<UIInviteRoomPop>(scene);
 			Child<UIFriendListItem>(rows); Child<UIFriendRequestedListItem>(rows); Child<UIFriendRecommendListItem>(rows);
 			Child<UIFriendInviteListItem>(rows); Child<UIFriendRewardListItem>(rows);
-			// Rooms: the search pop before the list, so that a found room's row is the first on screen; the row
-			// prefabs out of sight (the popups' row fields get them); the toggles as the editor wires them, each
-			// group keeping one on (a ToggleGroup) and the tier toggles reloading the list.
+			// Rooms: the row prefabs out of sight (the popups' row fields get them); the toggles as the editor wires them,
+			// each group keeping one on (a ToggleGroup) and the tier toggles reloading the list.
 			Child<UIRoomSearchPop>(scene);
 			var roomList = Child<UIRoomListPop>(scene);
 			var prefabs = new GameObject("prefabs");

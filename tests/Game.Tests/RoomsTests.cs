@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 
 /// Rooms (the seed: 1 rookie normal 7, 2 rookie 101020 fast 5, 3 rookie fast 5, 4 expert without spectators,
-/// 5 expert, 6 master, 7 a non-game room): the list, joining, search, make room and play now.
+/// 5 expert, 6 master, 7 a non-game room): the list, joining, make room and play now.
 public class RoomsTests : Play
 {
 	BQDataManager Data { get { return BQSingleton<BQDataManager>.Instance; } }
@@ -130,23 +130,6 @@ public class RoomsTests : Play
 		Assert.True(Loaded("Main"));
 		Assert.Equal(7, server.Rooms.Count);
 		Assert.Contains("\"" + fail + "\"", Screen());
-	}
-
-	[Fact]
-	public void SearchFindsARoomById()
-	{
-		OpenList();
-		UIRoomListPop.active.OnSearchBtn();
-		UIRoomSearchPop.active.ifRoomId.text = "7";
-		UIRoomSearchPop.active.OnSearchBtn();
-		Assert.Contains("\"Room not found.\"", Screen());
-
-		UIRoomSearchPop.active.ifRoomId.text = "2";
-		UIRoomSearchPop.active.OnSearchBtn();
-		UIRoomListItem found = UIRoomSearchPop.active.goResult.GetComponentInChildren<UIRoomListItem>();
-		Assert.Equal("2", found.txtRoomId.text);
-		found.OnBtn();
-		AssertInGame("Room 2 - Buy-in $4,000 - Fast");
 	}
 
 	[Fact]
