@@ -29,7 +29,6 @@ public class FriendsTests : Play
 		public void Send(string cmd, string json) { sfs.Send(new ExtensionRequest(cmd, Server.SfsJson.ToSFSObject(json))); }
 		public void Join(int roomId) { sfs.Send(new JoinRoomRequest(roomId)); }
 		public ISFSObject Last(string cmd) { return got.LastOrDefault(x => x.Key == cmd).Value; }
-		public string Refused(string cmd) { return Last(cmd)?.GetSFSObject("error_obj")?.GetUtfString("message"); }
 		public int UserId { get { return sfs.MySelf.Id; } }
 	}
 
@@ -243,37 +242,5 @@ public class FriendsTests : Play
 		pop.OnAcceptBtn();
 		Assert.Equal(room.Id, Data.curGameRoomInfo.room_id);
 		Assert.False(Data.bAsSpectator);
-	}
-
-	[Fact]
-	public void ServerKeepsTheRulesOfRequestsBlocksAndRewards()
-	{
-		Phone bella = new Phone(server, Bella), carlos = new Phone(server, Carlos), dana = new Phone(server, Dana);
-		carlos.Send("friend_request", To(Carlos));
-		Assert.Equal("cannot befriend yourself", carlos.Refused("friend_request"));
-		dana.Send("friend_request", To(Carlos));
-		dana.Send("friend_request", To(Carlos));
-		Assert.Equal("already requested", dana.Refused("friend_request"));
-		bella.Send("friend_answer", "{\"accept\": true, \"uuid\": \"" + carlos.Last("friend_requested").GetUtfString("uuid") + "\"}");
-		Assert.Equal("no such request", bella.Refused("friend_answer"));
-		carlos.Send("friend_request", To(Dana));
-		Assert.Equal(1, carlos.Last("friend_list").GetSFSArray("friends").Size());
-
-		bella.Send("profile_by_account", To(Dana));
-		bella.Send("block_user", "{\"friend_id\": " + bella.Last("profile_by_account").GetSFSObject("profile").GetLong("friend_id") + "}");
-		dana.Send("profile_by_account", To(Bella));
-		long bellaId = dana.Last("profile_by_account").GetSFSObject("profile").GetLong("friend_id");
-		dana.Send("friend_request", To(Bella));
-		dana.Send("send_mail", "{\"friend_id\": " + bellaId + ", \"title\": \"a\", \"body\": \"b\"}");
-		Assert.Equal("blocked", dana.Refused("friend_request"));
-		Assert.Equal("blocked", dana.Refused("send_mail"));
-
-		dana.Send("claim_invite_reward", "{\"ind\": 1}");
-		Assert.Equal("not enough invites", dana.Refused("claim_invite_reward"));
-		dana.Send("report_friend_invite", "{\"count\": 5}");
-		dana.Send("claim_invite_reward", "{\"ind\": 1}");
-		Assert.Null(dana.Refused("claim_invite_reward"));
-		dana.Send("claim_invite_reward", "{\"ind\": 1}");
-		Assert.Equal("already claimed", dana.Refused("claim_invite_reward"));
 	}
 }

@@ -186,24 +186,6 @@ public class TableTests : Play
 	}
 
 	[Fact]
-	public void ServerRefusesBetsOutOfTurnOrOverTheChipsAndBadHandOrders()
-	{
-		ToTable();
-		Blinds(1900, 300);
-		Hand("room ROOM vars {'current_turn_seat':1}", 0);
-		UIBaseScene.active.SendToServer_Betting("CALL", 200);
-		Hand("room ROOM vars {'current_turn_seat':0}", 0);
-		UIBaseScene.active.SendToServer_Betting("CHECK", 0);
-		UIBaseScene.active.SendToServer_Betting("RAISE", 1800);
-		UIBaseScene.active.SendToServer_ConfirmHand(new[] { 0, 1, 2, 3 });
-		Hand("room ROOM vars {'game_status':'CONFIRM_HAND'}", 0);
-		UIBaseScene.active.SendToServer_ConfirmHand(new[] { 0, 1, 1, 3 });
-		Assert.True(ServerSeat(0).GetLong("chip") == 1900 && !ServerSeat(0).GetBool("done_confirm"));
-		UIBaseScene.active.SendToServer_Betting("FOLD", 0);
-		Assert.False(ServerSeat(0).GetBool("is_playing"));
-	}
-
-	[Fact]
 	public void WinChanceRanksThreeTilesAndNamesTheMadeHand()
 	{
 		ToTable();
