@@ -148,11 +148,12 @@ namespace Server
 			SendToUser(s, "google_payload", reply);
 		}
 
-		// Diamonds for a diamond product; chips for the bankruptcy offer (product_type 2).
+		// Diamonds for a diamond product; chips for the bankruptcy offer (product_type 2). As the real server checks the
+		// order with the store, only an order that the store paid is credited.
 		private void OnGooglePurchase(Session s, ISFSObject data, ServerRoom room) {
 			string id = data.GetUtfString("id"), payload = data.GetUtfString("payload") ?? "", owner;
 			if (s.Account == null || !shopPayloads.TryGetValue(payload, out owner) || owner != s.Account.Name + " " + id
-				|| string.IsNullOrEmpty(data.GetUtfString("order_id"))) {
+				|| !Stores.Store.Paid(data.GetUtfString("order_id"))) {
 				SendError(s, "google_purchase", "unknown purchase: " + payload);
 				return;
 			}

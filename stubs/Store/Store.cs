@@ -1,5 +1,7 @@
-// Stand-in for the phone's billing service (namespace Stores): every purchase answers unpaid unless a test has said otherwise.
+// Stand-in for the phone's billing service (namespace Stores): every purchase answers unpaid unless a test has said otherwise;
+// it keeps the ids of the orders that it paid, for the game server to check.
 using System;
+using System.Collections.Generic;
 
 namespace Stores
 {
@@ -16,6 +18,7 @@ namespace Stores
 	{
 		private static bool paidForTest;
 		private static int orderCount;
+		private static readonly HashSet<string> paidOrders = new HashSet<string>();
 
 		// Test hook: only a test's own call turns paying on; nothing else sets this.
 		public static void SetPaidForTest(bool paid)
@@ -33,6 +36,7 @@ namespace Stores
 			{
 				result.Success = true;
 				result.OrderId = "order-" + (++orderCount);
+				paidOrders.Add(result.OrderId);
 			}
 			else
 			{
@@ -40,6 +44,12 @@ namespace Stores
 			}
 			if (onDone != null)
 				onDone(result);
+		}
+
+		// Whether this store paid the order (the game server checks each purchase here).
+		public static bool Paid(string orderId)
+		{
+			return paidOrders.Contains(orderId);
 		}
 	}
 }

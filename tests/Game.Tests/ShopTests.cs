@@ -92,6 +92,10 @@ public class ShopTests : Play
 		Assert.Equal(0, My.diamond);
 		Assert.Equal(1, Requests("google_payload"));
 		Assert.Equal(0, Requests("google_purchase"));
+		// An order that the store did not pay is refused, even with the payload that was handed out.
+		Hub.SendToServer_ReqGooglePurchase("dia_100", "payload-1-" + Me, "order-made-up");
+		Engine.Run(0.5f);
+		Assert.Equal(0, My.diamond);
 	}
 
 	[Fact]
