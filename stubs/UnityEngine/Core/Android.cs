@@ -1,4 +1,4 @@
-// Stand-in for the Android bridge (the device): the game plugin's value calls answer from settings, UI-thread runnables run at once.
+// Stand-in for the Android bridge (the device): the game plugin's device id answers from a setting, UI-thread runnables run at once.
 using System;
 
 namespace UnityEngine
@@ -31,8 +31,6 @@ namespace UnityEngine
 			object value = null;
 			if (methodName == "getDeviceID")
 				value = Environment.GetEnvironmentVariable("BQ_DEVICE_ID") ?? "device-0001";
-			else if (methodName == "getVersionName")
-				value = Environment.GetEnvironmentVariable("BQ_VERSION_NAME") ?? "1.0.0";
 			return (ReturnType)value;
 		}
 
