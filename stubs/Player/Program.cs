@@ -11,6 +11,7 @@ using UnityEngine.UI;
 public static class Program
 {
 	static Server.GameServer server;
+	static Server.PaymentTokenService paymentTokens;
 
 	public static int Main(string[] args)
 	{
@@ -25,6 +26,8 @@ public static class Program
 			return 0;
 		}
 		server = Scenes.StartServer();
+		try { paymentTokens = new Server.PaymentTokenService(server.XimpayUrl); }
+		catch (Exception e) { Console.WriteLine("! payment token service at " + server.XimpayUrl + ": " + e.Message); }
 		Scenes.Register();
 		Engine.Start(Scenes.First);
 		string line;

@@ -34,6 +34,7 @@ namespace Server
 			using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(path))) {
 				seed = doc.RootElement.Clone();
 			}
+			XimpayUrl = Str(Section("welcome"), "ximpay_url", "");
 			handlers["sign_up"] = OnSignUp;
 			AddLobbyHandlers();
 			AddShopHandlers();
@@ -79,6 +80,8 @@ namespace Server
 		public IReadOnlyList<ServerRoom> Rooms { get { return rooms; } }
 		// One line per extension request received: "<user name> <cmd> <params as JSON>[ room <id>]".
 		public IReadOnlyList<string> Received { get { return received; } }
+		// The payment token service's address that the welcome hands out: the seed's, unless a test points it elsewhere.
+		public string XimpayUrl { get; set; }
 
 		// Registers this server at host:port for both zones; the sign_up reply sends clients on to this address.
 		public void Listen(string host, int port) {
@@ -189,7 +192,7 @@ namespace Server
 			w.PutBool("is_first_login", acc.Logins == 1);
 			w.PutBool("is_judgementday", Bool(welcome, "is_judgementday", false));
 			w.PutBool("ximpay", Bool(welcome, "ximpay", false));
-			w.PutUtfString("ximpay_url", Str(welcome, "ximpay_url", ""));
+			w.PutUtfString("ximpay_url", XimpayUrl);
 			w.PutUtfString("eventnews_url", Str(welcome, "eventnews_url", ""));
 			OnLobbyLogin(s, w);
 			SendToUser(s, "welcome_to_domino_99", w);

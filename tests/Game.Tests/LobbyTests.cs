@@ -192,8 +192,14 @@ public class LobbyTests : Play
 	}
 
 	[Fact]
-	public void EventNewsOpensTheWebViewAndPaymentTokenFailsWithoutItsServer()
+	public void EventNewsOpensTheWebViewAndPaymentTokenOpensThePaymentPopOrFailsWithoutItsServer()
 	{
+		// The payment token service on a free port of this machine, where the welcome points the client.
+		var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+		probe.Start();
+		server.XimpayUrl = "http://127.0.0.1:" + ((System.Net.IPEndPoint)probe.LocalEndpoint).Port + "/ximpay/";
+		probe.Stop();
+		var tokens = new Server.PaymentTokenService(server.XimpayUrl);
 		LoginAsFacebook();
 		UIMainLobbyView.active.uiEventBox.OnEventNewsBtn();
 		Engine.Run(0.5f);
@@ -203,6 +209,14 @@ public class LobbyTests : Play
 		Engine.Run(1f);
 		Assert.Null(AndroidJavaObject.webView);
 
+		UIMainLobbyView.active.OnThirdPartyPaymentBtn();
+		Engine.Run(0.5f);
+		Assert.True(Shown(UIThirdPartyPaymentPop.active));
+		Assert.StartsWith(server.XimpayUrl + "payments.html?params=", AndroidJavaObject.webView);
+		Assert.Matches(@"\|\|[0-9a-f]{64}&svcCd=domino99&via=APP ", Uri.UnescapeDataString(AndroidJavaObject.webView));
+		UIThirdPartyPaymentPop.active.OnCloseBtn();
+		Engine.Run(1f);
+		tokens.Stop();
 		UIMainLobbyView.active.OnThirdPartyPaymentBtn();
 		Engine.Run(0.5f);
 		Assert.False(Shown(UIThirdPartyPaymentPop.active));
