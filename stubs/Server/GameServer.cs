@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text.Json;
+using Sfs2X;
 using Sfs2X.Entities.Data;
 using Sfs2X.Entities.Variables;
 using Sfs2X.Requests;
@@ -395,14 +396,19 @@ namespace Server
 
 		//--------------------------------------------------------------------------------------------------
 		// Hand-in: "user <account|*> cmd <name> [json]", "user <account|*> vars <json>", "user <account|*> drop" (a lost connection),
-		// "room <id|name> cmd <name> [json]", "room <id|name> vars <json>", "log". Returns "ok" or "error: ...".
+		// "user <account|*> join <id|name>", "room <id|name> cmd <name> [json]", "room <id|name> vars <json>", "log", "stop".
+		// Returns "ok" or "error: ...".
 
 		public string HandIn(string line) {
 			try {
 				List<string> w = Words(line, 4);
 				if (w.Count == 1 && w[0] == "log") return received.Count > 0 ? string.Join("\n", received) : "(none)";
-				if (w.Count < 3 || (w[2] != "cmd" && w[2] != "vars" && w[2] != "drop")) {
-					return "error: expected user <account|*> cmd <name> <json> | user <account|*> vars <json> | user <account|*> drop | room <id|name> cmd|vars ... | log";
+				if (w.Count == 1 && w[0] == "stop") {
+					Stop();
+					return "ok";
+				}
+				if (w.Count < 3 || (w[2] != "cmd" && w[2] != "vars" && w[2] != "drop" && w[2] != "join")) {
+					return "error: expected user <account|*> cmd <name> <json> | user <account|*> vars <json> | user <account|*> drop | user <account|*> join <id|name> | room <id|name> cmd|vars ... | log | stop";
 				}
 				string rest = w.Count > 3 ? w[3] : "";
 				List<string> cmd = Words(rest, 2);
@@ -421,6 +427,22 @@ namespace Server
 					}
 					if (w[2] == "drop") {
 						foreach (Session s in sessions.FindAll(x => x.Account != null && targets.Contains(x.Account))) Kick(s, ClientDisconnectionReason.UNKNOWN);
+						return "ok";
+					}
+					if (w[2] == "join") {
+						ServerRoom table = FindRoom(rest);
+						if (table == null) return "error: no room " + rest;
+						foreach (Account a in targets) {
+							// An account with no connection gets one, as its player's phone would: a plain client that logs in.
+							if (!sessions.Exists(x => x.Account == a)) {
+								SmartFox phone = new SmartFox { ThreadSafeMode = false };
+								phone.Connect(Host, Port);
+								phone.Send(new LoginRequest(a.Name, null, GameZone));
+							}
+							Session s = sessions.Find(x => x.Account == a);
+							if (s != null) Handle(s, new JoinRoomRequest(table.Id));
+							if (s == null || !table.Everyone.Contains(s)) return "error: " + a.Name + " could not join " + table.Name;
+						}
 						return "ok";
 					}
 					SFSObject data = SfsJson.ToSFSObject(cmdJson);

@@ -81,7 +81,7 @@ public class LoginTests : Play
 	[Fact]
 	public void NoServerShowsConnectionFailAndTheManualButtons()
 	{
-		server.Stop();
+		Assert.Equal("ok", server.HandIn("stop"));
 		Engine.Start("Intro");
 		Engine.Run(0.5f);
 		UILoginView.active.OnGuestLoginBtn();

@@ -80,16 +80,17 @@ public class TableTests : Play
 	}
 
 	[Fact]
-	public void TableSeatsThePlayerAndOthersComingAndGoing()
+	public void TableSeatsThePlayerAndOthersComingTakingTheirTurnAndGoing()
 	{
 		ToTable();
 		Assert.Contains("chip_txt \"$2,000\"", Screen());
-		var bella = new Phone(server, Bella);
-		bella.sfs.Send(new JoinRoomRequest(RoomId));
-		Engine.Run(0.5f);
+		Hand("user " + Bella + " join ROOM", 0.5f);
 		Assert.Equal("Bella", Seat(1).nick_txt.text);
-		bella.sfs.Send(new LeaveRoomRequest());
-		Engine.Run(0.5f);
+		Hand("room ROOM cmd betting_turn {'options':['BET','CHECK'],'seat':1,'raise_max':2000}");
+		Assert.True(Seat(1).timeLimitGauge.gameObject.activeSelf);
+		Hand("room ROOM cmd betting_action {'user_id':" + Seat(1).netPlayerInfo.user_id + ",'seat':1,'bet_type':'BET','amount':200}");
+		Assert.Equal("Bet", Seat(1).statusballoon.statustxt.text);
+		Hand("user " + Bella + " drop", 0.5f);
 		Assert.True(Seat(1).emptyPlayer.gameObject.activeSelf);
 	}
 
@@ -247,7 +248,7 @@ public class TableTests : Play
 		Assert.Contains(Data.myUserInfo.nickname + " : hello table", hud.uiChatBox.uiChatContents.txtChatLog.text);
 		Assert.Equal("hello table", Owner.chatBalloon.txtChatMsg.text);
 		// A whisper names the player picked from the list at the head of the line (the native edit box returns it).
-		new Phone(server, Bella).sfs.Send(new JoinRoomRequest(RoomId));
+		Hand("user " + Bella + " join ROOM", 0);
 		hud.uiChatBox.uiChatInputPan.OnWhisperBtn();
 		UIWhisperUserListItem bella = hud.uiChatBox.uiWhisperContents.goContents.GetComponentInChildren<UIWhisperUserListItem>();
 		Assert.Equal("Bella", bella.txtName.text);
