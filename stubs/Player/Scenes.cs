@@ -141,9 +141,17 @@ public static class Scenes
 		{
 			var scene = Root<UIGameScene>();
 			// Table: the game manager (it loads the table's prefab), the HUD with its invite panel hidden until an empty
-			// seat opens it, and the popups the seats open (a profile's Facebook alert fading with a CanvasGroup).
+			// seat opens it, and the popups the seats open (a profile's Facebook alert fading with a CanvasGroup). The
+			// chat's quick word rows are made in their panel, hidden until its toggle shows it, so they show their words.
 			Child<BQGameManager>(scene);
-			Child<UIInvitePlayerPan>(Child<UIHudView>(scene)).gameObject.SetActive(false);
+			var hud = Child<UIHudView>(scene);
+			Child<UIInvitePlayerPan>(hud).gameObject.SetActive(false);
+			var chat = Child<UIChatContents>(Child<UIChatBox>(hud));
+			(chat.goQuickWordPan = new GameObject("goQuickWordPan")).transform.SetParent(chat.transform, false);
+			(chat.goContents = new GameObject("goContents")).transform.SetParent(chat.goQuickWordPan.transform, false);
+			chat.goQuickWordPan.SetActive(false);
+			(chat.tglQuickWords = Child<UnityEngine.UI.Toggle>(chat)).name = "tglQuickWords";
+			chat.tglQuickWords.onValueChanged.AddListener(chat.OnToggleQuickWordsChanged);
 			Child<UITableItemSelectPop>(scene); Child<UIMyInfoScalePop>(scene);
 			Child<UIDisconnectWarningPop>(scene); Child<UIAlarmPop>(scene); Child<UIInviteRoomPop>(scene);
 			var profile = Child<UIOtherUserInfoPop>(scene);

@@ -95,6 +95,19 @@ public class TableTests : Play
 	}
 
 	[Fact]
+	public void QuickWordsShowTheirWordsAtTheChatsFirstOpening()
+	{
+		ToTable();
+		UIHudView.active.uiChatButtonPan.OnChatBtn();
+		Engine.Run(0.2f);
+		UIQuickWordListItem word = UIHudView.active.uiChatBox.uiChatContents.goContents.GetComponentInChildren<UIQuickWordListItem>();
+		Assert.Equal("Hello!", word.txtWord.text);
+		word.OnBtn();
+		Engine.Run(0.2f);
+		Assert.Contains(Data.myUserInfo.nickname + " : Hello!", UIHudView.active.uiChatBox.uiChatContents.txtChatLog.text);
+	}
+
+	[Fact]
 	public void SpectatorSitsDownOnAnEmptySeat()
 	{
 		LoginAsGuest();
