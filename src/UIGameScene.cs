@@ -72,6 +72,14 @@ public class UIGameScene : UIBaseScene
 		StartCoroutine(StartTableCrtn());
 	}
 
+	// A spectator who sits down plays on: the room line says what is true now.
+	public override void OnExtensionResponse(BaseEvent evt)
+	{
+		base.OnExtensionResponse(evt);
+		if ((string)evt.Params["cmd"] == "sit_down")
+			SetRoomInfo();
+	}
+
 	void SetRoomInfo()
 	{
 		txtRoomInfo.text = BQUtil.GetSimpleRoomInfoString(BQSingleton<BQDataManager>.Instance.curGameRoomInfo)

@@ -126,6 +126,7 @@ public class TableTests : Play
 		Engine.Run(0.5f);
 		Assert.Same(Owner, Seat(2));
 		Assert.False(Data.myUserInfo.is_spectator);
+		Assert.DoesNotContain("spectator", ((UIGameScene)UIBaseScene.active).txtRoomInfo.text);
 		Assert.Equal(40000, ServerSeat(2).GetLong("chip"));
 		var bella = new Phone(server, Bella);
 		bella.sfs.Send(new JoinRoomRequest(RoomId, null, null, true));
