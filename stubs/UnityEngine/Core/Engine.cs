@@ -19,7 +19,7 @@ namespace UnityEngine
 		internal static int suspend;
 		internal static readonly List<GameObject> objects = new List<GameObject>();
 		internal static readonly List<Behaviour> behaviours = new List<Behaviour>();
-		static readonly List<Behaviour> pending = new List<Behaviour>();
+		internal static readonly List<Behaviour> pending = new List<Behaviour>();
 		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
 		internal static readonly List<Invocation> invokes = new List<Invocation>();
 		internal static readonly List<Object> destroyQueue = new List<Object>();
@@ -160,15 +160,16 @@ namespace UnityEngine
 			}
 		}
 
-		/// Wakes what was created while building was suspended: Awake, then OnEnable, for active objects.
-		internal static void Flush()
+		/// Wakes what was created while building was suspended: Awake, then OnEnable, for active objects. From an index,
+		/// only what was created since: AddComponent and Instantiate wake their own, not the rest of a scene still waking.
+		internal static void Flush(int from = 0)
 		{
 			if (suspend > 0)
 				return;
-			while (pending.Count > 0)
+			while (pending.Count > from)
 			{
-				Behaviour b = pending[0];
-				pending.RemoveAt(0);
+				Behaviour b = pending[from];
+				pending.RemoveAt(from);
 				if (!b.destroyed && !b.awoken && b.owner.activeInHierarchy)
 					Wake(b);
 			}

@@ -49,12 +49,13 @@ namespace UnityEngine
 			foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
 				if (GetComponent(req.m_Type0) == null)
 					AddComponent(req.m_Type0);
+			int from = Engine.pending.Count;
 			Engine.suspend++;
 			Component c = (Component)Activator.CreateInstance(type, true);
 			Engine.Attach(this, c);
 			Wiring.Wire(c);
 			Engine.suspend--;
-			Engine.Flush();
+			Engine.Flush(from);
 			return c;
 		}
 

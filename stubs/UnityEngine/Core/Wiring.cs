@@ -169,6 +169,7 @@ namespace UnityEngine
 				return copy;
 			}
 			var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
+			int from = Engine.pending.Count;
 			Engine.suspend++;
 			GameObject clone = CopyObject(root, null, map);
 			clone.name = root.name + "(Clone)";
@@ -176,7 +177,7 @@ namespace UnityEngine
 				if (pair.Key is Component)
 					CopyFields(pair.Key, pair.Value, map);
 			Engine.suspend--;
-			Engine.Flush();
+			Engine.Flush(from);
 			return (Object)map[original];
 		}
 
