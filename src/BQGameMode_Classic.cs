@@ -155,9 +155,9 @@ public class BQGameMode_Classic : BQGameMode {
 					pl.Value.DealLastBoneFinish();
 				}
 			}
-			// Runs the phases still left instead of a fixed count.
+			// Runs the phases still left instead of a fixed count, until nobody is left to bet.
 			StartRaise(remainRaisePhase);
-			while (remainRaisePhase > 0)
+			while (remainRaisePhase > 0 && GetCurBettingClientPlayer().bRaise)
 			{
 				yield return null;
 			}
@@ -259,12 +259,13 @@ public class BQGameMode_Classic : BQGameMode {
 		remainRaisePhase = raiselimit;
 		_curRaiseGold = 0;
 		
-		// Betting starts with the dealer, or the first player after the dealer who has not folded.
+		// Betting starts with the dealer, or the first player after the dealer who has not folded; none when all have.
 		SinglePlayerInfo target = roundDealer;
-		// When everyone has folded, NextPlayer goes round forever and this loop never ends.
 		while (target != null && clientPlayerDics[target.id].bFold)
 		{
 			target = NextPlayer(target);
+			if (target == roundDealer)
+				target = null;
 		}
 		if (target != null)
 		{
@@ -483,7 +484,7 @@ public class BQGameMode_Classic : BQGameMode {
 
 			}
 			// Nobody else is still in, so the hands are shown at once.
-			if (nextp == curBettingPlayer)
+			if (nextp == target)
 			{
 				OpenHands();
 			}

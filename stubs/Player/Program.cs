@@ -26,7 +26,8 @@ public static class Program
 		}
 		server = Scenes.StartServer();
 		Scenes.Register();
-		Engine.Start(Scenes.First);
+		// --scene NAME starts at that scene, as the editor plays the scene that is open.
+		Engine.Start(args.Length == 2 && args[0] == "--scene" ? args[1] : Scenes.First);
 		string line;
 		while (!Application.isQuitRequested && (line = Console.ReadLine()) != null)
 		{

@@ -301,21 +301,25 @@ public class TableTests : Play
 	}
 
 	[Fact]
-	public void OfflineRoundWithThePrefabsTestPlayers()
+	public void OfflineRoundFromTheGameSceneGathersThePotAndOpensTheHand()
 	{
-		// No connection: the prefab's test players let their turns run out (and fold).
+		// No connection: the prefab's test players let their turns run out (and fold); an untouched raise slider raises 100.
 		Engine.Start("Game");
 		Engine.Run(4f);
 		var mode = (BQGameMode_Classic)BQGameMode.active;
 		var owner = (BQOwnerPlayer_Classic)mode.ownerPlayer;
 		Assert.True(mode.totalpot == 300 && owner.ownBones.Count == 3 && owner.timeLimitGauge.gameObject.activeSelf);
-		owner.CS_Check();
-		Engine.Run(25f);
-		Assert.Equal(4, owner.ownBones.Count);
-		Assert.True(mode.otherPlayer[1].bFold && mode.otherPlayer[2].bFold);
-		owner.CS_Check();
+		owner.CS_Raise(0);
+		owner.CS_Raise(0);
 		Engine.Run(1f);
-		Assert.True(owner.openCardGroup.gameObject.activeSelf);
-		Assert.Contains("nick_txt \"Rudy\"", Screen());
+		Assert.False(mode.otherPlayer[1].openCardGroup.gameObject.activeSelf);
+		Engine.Run(22f);
+		Assert.True(owner.ownBones.Count == 4 && mode.otherPlayer[1].bFold && mode.otherPlayer[2].bFold);
+		owner.CS_Raise(0);
+		owner.CS_Raise(0);
+		Engine.Run(3f);
+		Assert.True(owner.secondPipCount.enabled);
+		Assert.Equal("$500", mode.totalPotStacker.roundPotText.text);
+		Assert.Equal("9,700", owner.chip_txt.text);
 	}
 }
