@@ -239,6 +239,13 @@ public static class Scenes
 				Step<BQGameTutseq_Hightlight>("seq_6_openhands", true), Step<BQGameTutseq_Hudmenu>("seq_7_hudmenu", true), ranks,
 				Step<BQGameTutseq_ClearPop>("seq_9_closepop", false), Step<BQGameTutseq_Endseq>("seq_10_end", false) };
 		};
+		SceneManager.table["ChipTest"] = () =>
+		{
+			// Chip test: the gold field and the chip panel (blanks), the seven player positions that OnFly picks from;
+			// the chip flier, the one that BQChipFlier.Instance gives.
+			Root<DQChipTestUI>().playerPositions = new RectTransform[7];
+			_ = BQChipFlier.Instance;
+		};
 	}
 
 	/// The game-server stand-in, at the sign-up address that BQNetManager's settings name; BQ_SERVER_SEED may name its seed file.

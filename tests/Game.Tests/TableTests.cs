@@ -322,4 +322,18 @@ public class TableTests : Play
 		Assert.Equal("$500", mode.totalPotStacker.roundPotText.text);
 		Assert.Equal("9,700", owner.chip_txt.text);
 	}
+
+	[Fact]
+	public void ChipTestFliesTheChipsThatTheGoldBreaksInto()
+	{
+		Engine.Start("ChipTest");
+		DQChipTestUI ui = DQChipTestUI.active;
+		ui.goldInput.text = "12345";
+		ui.OnFly();
+		Engine.Run(1f);
+		Assert.Equal(new[] { "10(Clone)", "1(Clone)", "1(Clone)" }, ui.chipPanel.GetComponentsInChildren<BQChip>().Select(c => c.name));
+		ui.goldInput.text = "0";
+		ui.OnFly();
+		Assert.True(ui.goldInput.text == "" && ui.chipPanel.GetComponentsInChildren<BQChip>().Length == 3);
+	}
 }
