@@ -38,11 +38,19 @@ public static class Scenes
 			lobby.uiTimeBonusButtonInLeftMenu = TimeBonus(lobby, "left");
 			lobby.uiTimeBonusButtonInEventMenu = TimeBonus(lobby.uiEventBox, "event");
 			lobby.uiEventBox.goTimeBonusBtn = lobby.uiTimeBonusButtonInEventMenu.gameObject;
-			Child<UIWelcomeBonusPop>(scene); Child<UIDailyBonusPop>(scene); Child<UIEventNewsPop>(scene); Child<UIMyInfoSlidingPop>(scene);
+			Child<UIWelcomeBonusPop>(scene); Child<UIDailyBonusPop>(scene); Child<UIEventNewsPop>(scene);
+			// My profile: its two tabs (Group), the play record hidden until its tab shows it.
+			var myInfo = Child<UIMyInfoSlidingPop>(scene);
+			Group(myInfo, ("tglPlayerInfo", myInfo.OnPlayerInfoValueChanged), ("tglPlayRecord", myInfo.OnPlayRecordValueChanged));
+			myInfo.uiPlayRecordPan = Hidden<UIPlayRecordPan>(myInfo);
 			Child<UIThirdPartyPaymentPop>(scene); Child<UIFacebookAlertPop>(scene); Child<UIDisconnectWarningPop>(scene);
-			Child<UIAlarmPop>(scene); Child<UIScrollNotice>(scene);
+			Inside(Child<UIAlarmPop>(scene), "goPortrait", "imgPortrait", "imgPortraitFrame"); Child<UIScrollNotice>(scene);
 			var wheelPop = Child<UIMinigameWheelPop>(scene);
 			(wheelPop.wheelpieces, wheelPop.wheelspeed) = (new BQWheelPiece[18], 720f);
+			// The wheel's effects hidden until a spin shows them, with what they show inside them.
+			Inside(wheelPop, "lvup_effect", "lvup_effect_lvimg");
+			Inside(wheelPop, "prizeeffect", "prizetxt").SetActive(false);
+			Inside(wheelPop, "blankeffect").SetActive(false);
 			// Shop, mail box and missions: the tab toggles as the editor wires them, one on at a time (Group, below);
 			// each list hidden until its tab shows it; the row prefabs out of sight (the lists' row fields get them).
 			var shop = Child<UIShopPop>(scene);
@@ -50,17 +58,12 @@ public static class Scenes
 			var mission = Child<UIMissionPop>(scene);
 			Child<UIBoxMessagePop>(scene);
 			Child<UIBankruptcyShopPop>(scene);
-			T Hidden<T>(Component parent) where T : Component
-			{
-				var c = Child<T>(parent);
-				c.gameObject.SetActive(false);
-				return c;
-			}
 			var rows = new GameObject("rows").transform;
 			rows.SetParent(scene.transform, false);
 			rows.gameObject.SetActive(false);
 			Child<UIShopChipListItem>(rows); Child<UIShopDiamondListItem>(rows); Child<UIShopTicketListItem>(rows);
-			Child<UIBoxMessageListItem>(rows); Child<UIBoxGiftListItem>(rows); Child<UIBoxItemListItem>(rows); Child<UIMissionListItem>(rows);
+			Child<UIBoxMessageListItem>(rows); Child<UIBoxGiftListItem>(rows); Child<UIBoxItemListItem>(rows);
+			Inside(Child<UIMissionListItem>(rows), "goReward", "btnClaim");
 			Hidden<UIShopChipList>(shop); Hidden<UIShopDiamondList>(shop); Hidden<UIShopTicketList>(shop);
 			Hidden<UIBoxMessageList>(box); Hidden<UIBoxGiftList>(box); Hidden<UIBoxItemList>(box);
 			(mission.uiMissionPlayList, mission.uiMissionMoneyList, mission.uiMissionSocialList, mission.uiMissionOthersList) =
@@ -91,9 +94,10 @@ public static class Scenes
 			Group(recommend, ("tglRecently", recommend.OnRecentlyValueChanged), ("tglFacebook", recommend.OnFacebookValueChanged));
 			var other = Child<UIOtherUserInfoPop>(scene);
 			var profileTabs = Group(other, ("tglPlayerInfo", other.OnPlayerInfoValueChanged), ("tglPlayRecord", other.OnPlayRecordValueChanged));
+			other.uiPlayRecordPan = Hidden<UIPlayRecordPan>(other);
 			(other.rtFacebookAlert = (RectTransform)Child<CanvasGroup>(other).transform).name = "rtFacebookAlert";
 			Child<UIInviteFBFriendsPop>(scene);
-			Child<UIInviteRoomPop>(scene);
+			Inside(Child<UIInviteRoomPop>(scene), "rtFrame", "imgPortrait", "imgPortraitFrame", "txtLevel", "txtTitle", "txtRoomInfo", "txtSecs", "btnAccept", "btnRefuse");
 			Child<UIFriendListItem>(rows); Child<UIFriendRequestedListItem>(rows); Child<UIFriendRecommendListItem>(rows);
 			Child<UIFriendInviteListItem>(rows); Child<UIFriendRewardListItem>(rows);
 			// Rooms: the search pop before the list, so that a found room's row is the first on screen; the row
@@ -106,22 +110,6 @@ public static class Scenes
 			prefabs.transform.SetParent(scene.transform, false);
 			Child<UIRoomListItem>(prefabs.transform);
 			Child<UIBuyinListItem>(prefabs.transform);
-			// A group of toggles, one on at a time, each named after the pop's field (the wiring points the field at
-			// it) and calling the pop's listener, as the editor wires them.
-			UnityEngine.UI.Toggle[] Group(Component pop, params (string field, UnityEngine.Events.UnityAction<bool> listener)[] tabs)
-			{
-				var group = new UnityEngine.UI.Toggle[tabs.Length];
-				for (int i = 0; i < tabs.Length; i++)
-					(group[i] = Child<UnityEngine.UI.Toggle>(pop)).name = tabs[i].field;
-				for (int i = 0; i < tabs.Length; i++)
-				{
-					var t = group[i];
-					t.onValueChanged.AddListener(on => { if (on) foreach (var o in group) if (o != t) o.isOn = false; });
-					if (tabs[i].listener != null)
-						t.onValueChanged.AddListener(tabs[i].listener);
-				}
-				return group;
-			}
 			Group(roomList, ("tglRookie", roomList.OnToggleValueChanged), ("tglExpert", roomList.OnToggleValueChanged), ("tglMaster", roomList.OnToggleValueChanged));
 			foreach (UIRoomMakePop pop in new UIRoomMakePop[] { Child<UIRoomMakePop>(scene), Child<UIPlayNowOptionPop>(scene) })
 			{
@@ -141,12 +129,26 @@ public static class Scenes
 		{
 			var scene = Root<UIGameScene>();
 			// Table: the game manager (it loads the table's prefab), the HUD with its invite panel hidden until an empty
-			// seat opens it, and the popups the seats open (a profile's Facebook alert fading with a CanvasGroup).
+			// seat opens it and its chat box's tabs (Group) showing one panel each, and the popups the seats open (the
+			// profiles' tabs, each play record hidden until its tab shows it; a Facebook alert fading with a CanvasGroup).
 			Child<BQGameManager>(scene);
-			Child<UIInvitePlayerPan>(Child<UIHudView>(scene)).gameObject.SetActive(false);
-			Child<UITableItemSelectPop>(scene); Child<UIMyInfoScalePop>(scene);
-			Child<UIDisconnectWarningPop>(scene); Child<UIAlarmPop>(scene); Child<UIInviteRoomPop>(scene);
+			var hud = Child<UIHudView>(scene);
+			Child<UIInvitePlayerPan>(hud).gameObject.SetActive(false);
+			var chatBox = Child<UIChatBox>(hud);
+			var (chat, emoticons) = (Child<UIChatContents>(chatBox), Child<UIEmoticonContents>(chatBox));
+			Inside(chat, "goQuickWordPan", "goContents"); Inside(chat, "goChatLogPan", "txtChatLog");
+			Inside(emoticons, "goNormalPan", "goNormalContents"); Inside(emoticons, "goSpecialPan", "goSpecialContents");
+			Group(chat, ("tglQuickWords", chat.OnToggleQuickWordsChanged), ("tglChatLog", chat.OnToggleChatLogChanged));
+			Group(emoticons, ("tglNormal", emoticons.OnToggleNormalChanged), ("tglSpecial", emoticons.OnToggleSpecialChanged));
+			Child<UITableItemSelectPop>(scene);
+			var myInfo = Child<UIMyInfoScalePop>(scene);
+			Group(myInfo, ("tglPlayerInfo", myInfo.OnPlayerInfoValueChanged), ("tglPlayRecord", myInfo.OnPlayRecordValueChanged));
+			myInfo.uiPlayRecordPan = Hidden<UIPlayRecordPan>(myInfo);
+			Child<UIDisconnectWarningPop>(scene); Inside(Child<UIAlarmPop>(scene), "goPortrait", "imgPortrait", "imgPortraitFrame");
+			Inside(Child<UIInviteRoomPop>(scene), "rtFrame", "imgPortrait", "imgPortraitFrame", "txtLevel", "txtTitle", "txtRoomInfo", "txtSecs", "btnAccept", "btnRefuse");
 			var profile = Child<UIOtherUserInfoPop>(scene);
+			Group(profile, ("tglPlayerInfo", profile.OnPlayerInfoValueChanged), ("tglPlayRecord", profile.OnPlayRecordValueChanged));
+			profile.uiPlayRecordPan = Hidden<UIPlayRecordPan>(profile);
 			(profile.rtFacebookAlert = (RectTransform)Child<CanvasGroup>(profile).transform).name = "rtFacebookAlert";
 			// Widgets: the network indicator.
 			Child<UINetStatus>(scene);
@@ -261,5 +263,45 @@ public static class Scenes
 		var go = new GameObject(typeof(T).Name);
 		go.transform.SetParent(parent.transform, false);
 		return go.AddComponent<T>();
+	}
+
+	/// An object named after one of a script's fields, holding objects named after others (a component of each
+	/// field's type), as the editor nests what the script shows and hides together; the wiring finds the outer one.
+	static GameObject Inside(Component script, string outer, params string[] fields)
+	{
+		var box = new GameObject(outer);
+		box.transform.SetParent(script.transform, false);
+		foreach (string field in fields)
+		{
+			var f = script.GetType().GetField(field);
+			var go = new GameObject(field);
+			go.transform.SetParent(box.transform, false);
+			f.SetValue(script, f.FieldType == typeof(GameObject) ? go : go.AddComponent(f.FieldType));
+		}
+		return box;
+	}
+
+	static T Hidden<T>(Component parent) where T : Component
+	{
+		var c = Child<T>(parent);
+		c.gameObject.SetActive(false);
+		return c;
+	}
+
+	/// A group of toggles, one on at a time, each named after the pop's field (the wiring points the field at
+	/// it) and calling the pop's listener, as the editor wires them.
+	static UnityEngine.UI.Toggle[] Group(Component pop, params (string field, UnityEngine.Events.UnityAction<bool> listener)[] tabs)
+	{
+		var group = new UnityEngine.UI.Toggle[tabs.Length];
+		for (int i = 0; i < tabs.Length; i++)
+			(group[i] = Child<UnityEngine.UI.Toggle>(pop)).name = tabs[i].field;
+		for (int i = 0; i < tabs.Length; i++)
+		{
+			var t = group[i];
+			t.onValueChanged.AddListener(on => { if (on) foreach (var o in group) if (o != t) o.isOn = false; });
+			if (tabs[i].listener != null)
+				t.onValueChanged.AddListener(tabs[i].listener);
+		}
+		return group;
 	}
 }

@@ -131,8 +131,11 @@ public class FriendsTests : Play
 		Row<UIFriendListItem>(r => r.GetNickname() == "Bella").OnInfoBtn();
 		Engine.Run(1f);
 		string screen = Screen();
-		foreach (string text in new[] { "Bella", "Lv.12", "Silver", Bella, "8", "Unfriend", "Block", "420", "31%", "$186,000" })
+		foreach (string text in new[] { "Bella", "Lv.12", "Silver", Bella, "8", "Unfriend", "Block" })
 			Assert.Contains("\"" + text + "\"", screen);
+		UIOtherUserInfoPop.active.tglPlayRecord.isOn = true;
+		foreach (string text in new[] { "420", "31%", "$186,000" })
+			Assert.Contains("\"" + text + "\"", Screen());
 		UIOtherPlayerInfoPan pan = UIOtherUserInfoPop.active.uiOtherPlayerInfoPan;
 		pan.OnLikeBtn();
 		pan.OnBlockBtn();

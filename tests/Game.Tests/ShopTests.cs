@@ -240,6 +240,29 @@ public class ShopTests : Play
 	}
 
 	[Fact]
+	public void ARewardedMissionRowShowsNoClaimButtonWhenTheListReopens()
+	{
+		LoginAsFacebook();
+		UIMissionListItem Spin()
+		{
+			UIMainLobbyView.active.OnMissionBtn();
+			Engine.Run(1.5f);
+			UIMissionPop.active.tglOthers.isOn = true;
+			Engine.Run(1f);
+			return Rows<UIMissionListItem>().Single(r => r.txtSubject.text == "Lucky Spin");
+		}
+		UIMissionListItem row = Spin();
+		Assert.True(row.btnClaim.gameObject.activeInHierarchy);
+		row.OnClaimBtn();
+		Engine.Run(0.5f);
+		UIMissionPop.active.OnCloseBtn();
+		Engine.Run(1f);
+		row = Spin();
+		Assert.True(row.goCompleted.activeSelf);
+		Assert.False(row.btnClaim.gameObject.activeInHierarchy);
+	}
+
+	[Fact]
 	public void ProgressCompletesAQuestWhoseAlarmOpensItsTabAndRewardsAreRefusedUnlessDue()
 	{
 		LoginAsFacebook();
