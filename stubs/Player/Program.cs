@@ -168,7 +168,8 @@ public static class Program
 
 	static void Show(GameObject go, int depth, StringBuilder sb)
 	{
-		if (!go.activeInHierarchy)
+		// Not drawn: an inactive object, or one hanging above the top edge it is anchored to (a banner before it slides in).
+		if (!go.activeInHierarchy || (go.transform is RectTransform rt && rt.anchorMin.y == 1 && rt.anchoredPosition.y >= rt.pivot.y * rt.sizeDelta.y))
 			return;
 		var shown = new List<string>();
 		foreach (Component c in go.GetComponents<Component>())

@@ -97,7 +97,7 @@ public static class Scenes
 			other.uiPlayRecordPan = Hidden<UIPlayRecordPan>(other);
 			(other.rtFacebookAlert = (RectTransform)Child<CanvasGroup>(other).transform).name = "rtFacebookAlert";
 			Child<UIInviteFBFriendsPop>(scene);
-			Inside(Child<UIInviteRoomPop>(scene), "rtFrame", "imgPortrait", "imgPortraitFrame", "txtLevel", "txtTitle", "txtRoomInfo", "txtSecs", "btnAccept", "btnRefuse");
+			InviteBanner(scene);
 			Child<UIFriendListItem>(rows); Child<UIFriendRequestedListItem>(rows); Child<UIFriendRecommendListItem>(rows);
 			Child<UIFriendInviteListItem>(rows); Child<UIFriendRewardListItem>(rows);
 			// Rooms: the search pop before the list, so that a found room's row is the first on screen; the row
@@ -145,7 +145,7 @@ public static class Scenes
 			Group(myInfo, ("tglPlayerInfo", myInfo.OnPlayerInfoValueChanged), ("tglPlayRecord", myInfo.OnPlayRecordValueChanged));
 			myInfo.uiPlayRecordPan = Hidden<UIPlayRecordPan>(myInfo);
 			Child<UIDisconnectWarningPop>(scene); Inside(Child<UIAlarmPop>(scene), "goPortrait", "imgPortrait", "imgPortraitFrame");
-			Inside(Child<UIInviteRoomPop>(scene), "rtFrame", "imgPortrait", "imgPortraitFrame", "txtLevel", "txtTitle", "txtRoomInfo", "txtSecs", "btnAccept", "btnRefuse");
+			InviteBanner(scene);
 			var profile = Child<UIOtherUserInfoPop>(scene);
 			Group(profile, ("tglPlayerInfo", profile.OnPlayerInfoValueChanged), ("tglPlayRecord", profile.OnPlayRecordValueChanged));
 			profile.uiPlayRecordPan = Hidden<UIPlayRecordPan>(profile);
@@ -279,6 +279,15 @@ public static class Scenes
 			f.SetValue(script, f.FieldType == typeof(GameObject) ? go : go.AddComponent(f.FieldType));
 		}
 		return box;
+	}
+
+	/// The room-invite banner: what it shows inside its frame, which hangs above the top edge (anchored there, its
+	/// bottom on it) until an invitation slides it down.
+	static void InviteBanner(Component scene)
+	{
+		var frame = (RectTransform)Inside(Child<UIInviteRoomPop>(scene), "rtFrame", "imgPortrait", "imgPortraitFrame", "txtLevel",
+			"txtTitle", "txtRoomInfo", "txtSecs", "btnAccept", "btnRefuse").transform;
+		(frame.anchorMin, frame.anchorMax, frame.pivot) = (new Vector2(0.5f, 1), new Vector2(0.5f, 1), new Vector2(0.5f, 0));
 	}
 
 	static T Hidden<T>(Component parent) where T : Component
