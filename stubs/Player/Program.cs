@@ -63,6 +63,8 @@ public static class Program
 				break;
 			case "server":
 				output = server.HandIn(rest) + "\n";
+				if (rest == "stop")
+					paymentTokens?.Stop();
 				break;
 			default:
 				Tap(words[0], rest);

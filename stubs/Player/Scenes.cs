@@ -132,6 +132,11 @@ public static class Scenes
 			// hidden until its toggle shows it, so they show their words), and the popups the seats open (the
 			// profiles' tabs, each play record hidden until its tab shows it; a Facebook alert fading with a CanvasGroup).
 			Child<BQGameManager>(scene);
+			// The row prefabs out of sight, placed first: the chat box's and the item pop's row fields get them.
+			var rows = new GameObject("rows").transform;
+			rows.SetParent(scene.transform, false);
+			rows.gameObject.SetActive(false);
+			Child<UIQuickWordListItem>(rows); Child<UIEmoticonListItem>(rows); Child<UITableItemListItem>(rows); Child<UIWhisperUserListItem>(rows);
 			var hud = Child<UIHudView>(scene);
 			Child<UIInvitePlayerPan>(hud).gameObject.SetActive(false);
 			var chatBox = Child<UIChatBox>(hud);

@@ -246,6 +246,7 @@ namespace Server
 			push.PutSFSObject("friend", FriendProfile(accounts[to], me));
 			push.PutInt("room_id", table.Id);
 			TellOnline(to, x => SendToUser(x, "room_invitation", push));
+			received.Add("  passed on to " + to + ": room_invitation " + SfsJson.ToJson(push));
 		}
 
 		//--------------------------------------------------------------------------------------------------

@@ -79,7 +79,8 @@ namespace Server
 		// Extension command name -> handler; later commands are added here.
 		public IDictionary<string, Handler> Handlers { get { return handlers; } }
 		public IReadOnlyList<ServerRoom> Rooms { get { return rooms; } }
-		// One line per extension request received: "<user name> <cmd> <params as JSON>[ room <id>]".
+		// One line per extension request received: "<user name> <cmd> <params as JSON>[ room <id>]". A room invitation passed on
+		// to a friend adds "  passed on to <account>: room_invitation <params as JSON>".
 		public IReadOnlyList<string> Received { get { return received; } }
 		// The payment token service's address that the welcome hands out: the seed's, unless a test points it elsewhere.
 		public string XimpayUrl { get; set; }

@@ -201,6 +201,18 @@ public class TableTests : Play
 	}
 
 	[Fact]
+	public void FoldButtonTakesTheSeatOutOfTheRound()
+	{
+		ToTable();
+		Blinds();
+		Hand("room ROOM cmd betting_turn {'options':['BET','CHECK'],'seat':0,'raise_max':1900}");
+		Mode.OnDie();
+		Engine.Run(0.5f);
+		Assert.EndsWith("betting {\"bet_type\":\"FOLD\",\"amount\":0}", LastRequest);
+		Assert.False(ServerSeat(0).GetBool("is_playing"));
+	}
+
+	[Fact]
 	public void WinChanceRanksThreeTilesAndNamesTheMadeHand()
 	{
 		ToTable();
