@@ -58,9 +58,7 @@ public static class Scenes
 			var mission = Child<UIMissionPop>(scene);
 			Child<UIBoxMessagePop>(scene);
 			Child<UIBankruptcyShopPop>(scene);
-			var rows = new GameObject("rows").transform;
-			rows.SetParent(scene.transform, false);
-			rows.gameObject.SetActive(false);
+			var rows = OutOfSight(scene, "rows");
 			Child<UIShopChipListItem>(rows); Child<UIShopDiamondListItem>(rows); Child<UIShopTicketListItem>(rows);
 			Child<UIBoxMessageListItem>(rows); Child<UIBoxGiftListItem>(rows); Child<UIBoxItemListItem>(rows);
 			Inside(Child<UIMissionListItem>(rows), "goReward", "btnClaim");
@@ -104,11 +102,9 @@ public static class Scenes
 			// each group keeping one on (a ToggleGroup) and the tier toggles reloading the list.
 			Child<UIRoomSearchPop>(scene);
 			var roomList = Child<UIRoomListPop>(scene);
-			var prefabs = new GameObject("prefabs");
-			prefabs.SetActive(false);
-			prefabs.transform.SetParent(scene.transform, false);
-			Child<UIRoomListItem>(prefabs.transform);
-			Child<UIBuyinListItem>(prefabs.transform);
+			var prefabs = OutOfSight(scene, "prefabs");
+			Child<UIRoomListItem>(prefabs);
+			Child<UIBuyinListItem>(prefabs);
 			Group(roomList, ("tglRookie", roomList.OnToggleValueChanged), ("tglExpert", roomList.OnToggleValueChanged), ("tglMaster", roomList.OnToggleValueChanged));
 			foreach (UIRoomMakePop pop in new UIRoomMakePop[] { Child<UIRoomMakePop>(scene), Child<UIPlayNowOptionPop>(scene) })
 			{
@@ -133,9 +129,7 @@ public static class Scenes
 			// profiles' tabs, each play record hidden until its tab shows it; a Facebook alert fading with a CanvasGroup).
 			Child<BQGameManager>(scene);
 			// The row prefabs out of sight, placed first: the chat box's and the item pop's row fields get them.
-			var rows = new GameObject("rows").transform;
-			rows.SetParent(scene.transform, false);
-			rows.gameObject.SetActive(false);
+			var rows = OutOfSight(scene, "rows");
 			Child<UIQuickWordListItem>(rows); Child<UIEmoticonListItem>(rows); Child<UITableItemListItem>(rows); Child<UIWhisperUserListItem>(rows);
 			var hud = Child<UIHudView>(scene);
 			Child<UIInvitePlayerPan>(hud).gameObject.SetActive(false);
@@ -300,6 +294,15 @@ public static class Scenes
 		var frame = (RectTransform)Inside(Child<UIInviteRoomPop>(scene), "rtFrame", "imgPortrait", "imgPortraitFrame", "txtLevel",
 			"txtTitle", "txtRoomInfo", "txtSecs", "btnAccept", "btnRefuse").transform;
 		(frame.anchorMin, frame.anchorMax, frame.pivot) = (new Vector2(0.5f, 1), new Vector2(0.5f, 1), new Vector2(0.5f, 0));
+	}
+
+	/// A hidden holder under the scene's hub, where prefabs wait out of sight.
+	static Transform OutOfSight(Component scene, string name)
+	{
+		var holder = new GameObject(name).transform;
+		holder.SetParent(scene.transform, false);
+		holder.gameObject.SetActive(false);
+		return holder;
 	}
 
 	static T Hidden<T>(Component parent) where T : Component
