@@ -74,6 +74,9 @@ public class UIFriendList : MonoBehaviour {
 	{
 		BQPlugin.ShowProgress (true);
 		yield return null;
+		// A list still being built for the previous filter is stopped, so the new one replaces it.
+		StopAllCoroutines ();
+		bListing = false;
 		StartCoroutine (UpdateFriendListbox ());
 		BQPlugin.ShowProgress (false);
 	}

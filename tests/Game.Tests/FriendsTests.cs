@@ -81,6 +81,13 @@ public class FriendsTests : Play
 		Engine.Run(0.5f);
 		Assert.Contains("\"Carlos\"", Screen());
 		Assert.False(UIFriendsPop.active.uiFriendList.gameObject.activeInHierarchy);
+		Row<UIFriendRequestedListItem>(r => true).OnAcceptBtn();
+		Engine.Run(0.5f);
+		UIFriendsPop.active.tglFriend.isOn = true;
+		Engine.Run(1 / 30f);
+		UIFriendsPop.active.uiFriendList.tglActive.isOn = true;
+		Engine.Run(0.5f);
+		Assert.Equal(new[] { "Carlos" }, UIFriendsPop.active.GetComponentsInChildren<UIFriendListItem>().Select(r => r.GetNickname()));
 	}
 
 	[Fact]
