@@ -52,6 +52,8 @@ public class UIFriendRecommendList : MonoBehaviour {
 		if (bOn == true) {
 			StartCoroutine (UpdateRecentlyListbox ());
 		} else {
+			StopAllCoroutines ();
+			bListing = false;
 			BQUtil.RemoveAllChildren (goFriendRecommendList);
 		}
 	}
@@ -61,6 +63,8 @@ public class UIFriendRecommendList : MonoBehaviour {
 		if (bOn == true) {
 			GetPlayingFBFriendListFirstPage ();
 		} else {
+			StopAllCoroutines ();
+			bListing = false;
 			BQUtil.RemoveAllChildren (goFriendRecommendList);
 		}
 	}
@@ -102,7 +106,7 @@ public class UIFriendRecommendList : MonoBehaviour {
 		BQUtil.DebugLog (result.RawResult);
 		bFetching = false;
 		// Each page replaces the shown rows instead of adding to them.
-		JsonData responseObject = JsonMapper.ToObject (result.RawResult);
+		JsonData responseObject = string.IsNullOrEmpty (result.Error) ? JsonMapper.ToObject (result.RawResult) : null;
 		if (responseObject != null) {
 			int nInvitableFriendCount = 0;
 			if (responseObject.Keys.Contains ("data")) {
@@ -196,11 +200,11 @@ public class UIFriendRecommendList : MonoBehaviour {
 
 	/// <summary>
 	/// Scroll value 0 is the bottom of a vertical list; this triggers loading the next page unless
-	/// a request is pending.
+	/// a request is pending or a list is still being built.
 	/// </summary>
 	public void OnRecommendListScrollbarValueChanged (float fVal)
 	{
-		if (bFetching == false) {
+		if (bFetching == false && bListing == false) {
 			if (fVal == 0) {
 				GetPlayingFBFriendListNextPage ();
 			}

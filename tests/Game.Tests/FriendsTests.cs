@@ -203,11 +203,20 @@ public class FriendsTests : Play
 		OpenFriends(p => p.tglFriendRecently);
 		UIFriendRecommendList recommend = UIFriendsPop.active.uiFriendRecentlyList;
 		recommend.tglFacebook.isOn = true;
+		Engine.Run(1f);
+		recommend.OnRecommendListScrollbarValueChanged(0f);
 		Engine.Run(4f);
 		Assert.Equal("Facebook (100)", recommend.txtFacebookCount.text);
 		recommend.OnRecommendListScrollbarValueChanged(0f);
 		Engine.Run(0.5f);
 		Assert.Equal("Facebook (1)", recommend.txtFacebookCount.text);
+		recommend.tglRecently.isOn = true;
+		recommend.tglFacebook.isOn = true;
+		Engine.Run(1f);
+		Assert.Contains("\"Friend 0\"", Screen());
+		recommend.tglRecently.isOn = true;
+		Engine.Run(4f);
+		Assert.Equal(new[] { "Dana" }, UIFriendsPop.active.GetComponentsInChildren<UIFriendRecommendListItem>().Select(r => r.GetNickname()));
 
 		UIFriendsPop.active.tglFriendInvite.isOn = true;
 		Engine.Run(2.5f);
