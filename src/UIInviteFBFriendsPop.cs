@@ -29,6 +29,10 @@ public class UIInviteFBFriendsPop : UIBasePop
     /// Cap on the rows built and so on the number of targets in one send.
     /// </summary>
     private int nMaxLimit = 50; //. 페북 초대시 50이 한계
+    /// <summary>
+    /// Ids of the last send, which the callback records, since the rows are cleared before it runs.
+    /// </summary>
+    private List<string> listInviteTargets = new List<string>();
 
     public override void Awake()
     {
@@ -231,7 +235,7 @@ public class UIInviteFBFriendsPop : UIBasePop
 
     private void DoInvite()
     {
-        List<string> listInviteTargets = GetInviteTargets();
+        listInviteTargets = GetInviteTargets();
 
         // An empty selection sends nothing and shows no message.
         if (listInviteTargets.Count > 0)
@@ -274,8 +278,7 @@ public class UIInviteFBFriendsPop : UIBasePop
         {
             BQUtil.DebugLog(result.RawResult);
 
-            // Counts the rows still checked when the result arrives; since DoInvite cleared them,
-            // this count can be lower than the number of friends actually sent.
+            // Counts the rows that were sent to; DoInvite cleared their checkboxes before this ran.
             UIFriendInviteListItem[] allListItems = goFriendInviteList.GetComponentsInChildren<UIFriendInviteListItem>();
             int nInviteCount = 0;
             if (allListItems != null && allListItems.Length > 0)
@@ -284,7 +287,7 @@ public class UIInviteFBFriendsPop : UIBasePop
                 {
                     // All rows in one callback get timestamps a moment apart.
                     string szTime = System.DateTime.Now.ToString();
-                    if (allListItems[i].tglCheck.isOn == true)
+                    if (listInviteTargets.Contains(allListItems[i].GetId()))
                     {
                         string szName = allListItems[i].GetName();
                         if (!string.IsNullOrEmpty(szName))
