@@ -54,7 +54,11 @@ public class UIFriendInviteListItem : MonoBehaviour {
 
 		WWW www = new WWW (fbUser.profilePicUrl);
 		yield return www;
-		imgPortrait.sprite = Sprite.Create (www.texture, new Rect (0, 0, www.texture.width, www.texture.height), new Vector2 ());
+		if (string.IsNullOrEmpty (www.error)) {
+			Texture2D texture = www.texture;
+			imgPortrait.sprite = Sprite.Create (texture, new Rect (0, 0, texture.width, texture.height), new Vector2 ());
+		}
+		www.Dispose ();
 	}
 
 	public void Select ()

@@ -81,8 +81,13 @@ public class UIFriendRecommendListItem : MonoBehaviour
         yield return www;
 
         // Pivot at the bottom-left corner; the sprite covers the whole downloaded texture.
-        imgPortrait.sprite = Sprite.Create(www.texture,
-            new Rect(0.0f, 0.0f, (float)www.texture.width, (float)www.texture.height), new Vector2(0.0f, 0.0f));
+        if (string.IsNullOrEmpty(www.error))
+        {
+            Texture2D texture = www.texture;
+            imgPortrait.sprite = Sprite.Create(texture,
+                new Rect(0.0f, 0.0f, (float)texture.width, (float)texture.height), new Vector2(0.0f, 0.0f));
+        }
+        www.Dispose();
     }
 
     public void SetInfo(FriendInfo fi)
