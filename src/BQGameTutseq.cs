@@ -147,7 +147,7 @@ public class BQGameTutseq : MonoBehaviour {
 	/// <param name="dur">Dur.</param>
 	public IEnumerator FadeinCrtn (float dur) {
 
-		if (cg == null)	yield break;
+		if (cg == null)	cg = gameObject.AddComponent<CanvasGroup> ();
 
 		// bDelaying stays true through the fade plus 0.1 s; subclasses wait on it before enabling
 		// input.
