@@ -15,6 +15,7 @@ public class BQGameTutseq_Hightlight : BQGameTutseq {
 	private List<GameObject> highlighttargetlist = new List<GameObject>();
 	
 	private List<Canvas> highlightcanvaslist = new List<Canvas>();
+	private List<(Canvas cv, bool overrideSorting, int sortingOrder, string sortingLayerName)> orgcanvaslist = new List<(Canvas, bool, int, string)>();
 	
 	public override void InitSeq () {
 
@@ -39,9 +40,12 @@ public class BQGameTutseq_Hightlight : BQGameTutseq {
 				
 				cv = highlightTarget.GetComponent<Canvas>();
 				
-				// Canvases that already existed are also listed, so EndSeq will destroy them too.
+				// Only added canvases are listed for EndSeq to destroy; one that already existed keeps
+				// its sorting to put back.
 				if(cv == null)
-					cv = highlightTarget.AddComponent<Canvas>();
+					highlightcanvaslist.Add(cv = highlightTarget.AddComponent<Canvas>());
+				else
+					orgcanvaslist.Add((cv, cv.overrideSorting, cv.sortingOrder, cv.sortingLayerName));
 				
 				if(cv == null)	continue;
 					
@@ -50,8 +54,6 @@ public class BQGameTutseq_Hightlight : BQGameTutseq {
 				// exist in the project.
 				cv.sortingOrder			= 2;
 				cv.sortingLayerName		= "Tutorial";
-				
-				highlightcanvaslist.Add(cv);
 			}
 			
 		}
@@ -69,6 +71,14 @@ public class BQGameTutseq_Hightlight : BQGameTutseq {
 		}
 		
 		highlightcanvaslist.Clear();
+
+		foreach (var org in orgcanvaslist) {
+			org.cv.overrideSorting	= org.overrideSorting;
+			org.cv.sortingOrder		= org.sortingOrder;
+			org.cv.sortingLayerName	= org.sortingLayerName;
+		}
+
+		orgcanvaslist.Clear();
 	}
 
 	void ActiveTargets(bool bact) {
