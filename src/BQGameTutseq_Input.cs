@@ -8,7 +8,7 @@ public class BQGameTutseq_Input : BQGameTutseq_Hightlight {
 
 	public Button[]		targetbtns;
 
-	private GraphicRaycaster gr;
+	private List<GraphicRaycaster> grlist = new List<GraphicRaycaster>();
 
 	public GameObject[] inactiveTarget;
 
@@ -22,21 +22,24 @@ public class BQGameTutseq_Input : BQGameTutseq_Hightlight {
 
 		while (bDelaying)	yield return null;
 
-		// Only the last button's raycaster is kept in gr, so EndSeq removes only that one.
+		// Each button's raycaster is kept in grlist, so EndSeq removes them all.
 		foreach (Button btn in targetbtns) {
 
 			btn.enabled		= true;
 			btn.interactable	= true;
 
-			gr = btn.gameObject.AddComponent<GraphicRaycaster>();
+			grlist.Add(btn.gameObject.AddComponent<GraphicRaycaster>());
 		}
 
 	}
 
 	public override void EndSeq ()		{
 		
-		// The raycaster is removed before the base EndSeq deactivates the step.
-		DestroyImmediate(gr);
+		// The raycasters are removed before the base EndSeq deactivates the step.
+		foreach (GraphicRaycaster gr in grlist)
+			DestroyImmediate(gr);
+
+		grlist.Clear();
 
 		base.EndSeq ();
 

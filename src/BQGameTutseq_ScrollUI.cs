@@ -21,11 +21,8 @@ public class BQGameTutseq_ScrollUI : BQGameTutseq_Hightlight {
 		
 		while (bDelaying)	yield return null;
 
-		// A raycaster is added only when missing; one that already existed is still destroyed in
-		// EndSeq.
-		gr = targetscrollui.GetComponent<GraphicRaycaster>();
-		
-		if(gr == null)
+		// A raycaster is added only when missing, and only an added one is destroyed in EndSeq.
+		if(targetscrollui.GetComponent<GraphicRaycaster>() == null)
 			gr = targetscrollui.gameObject.AddComponent<GraphicRaycaster>();
 
 	}
