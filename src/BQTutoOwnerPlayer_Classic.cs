@@ -494,7 +494,7 @@ public class BQTutoOwnerPlayer_Classic : BQTutoPlayer_Classic {
 
     void InitReserveBettingBtns()
     {
-        ShowBettingBtns(true);
+        ShowBettingBtns(false);
 
         if (reserveBettingMgr != null)
         {

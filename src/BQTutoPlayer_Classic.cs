@@ -716,9 +716,11 @@ public class BQTutoPlayer_Classic : BQGamePlayer
 
 	public virtual void InitToPlay() // 게임 진입 시 초기화
 	{
-		// Coroutines stop before the seat is emptied. tutPlayerInfo is nulled only at the end.
+		// Coroutines stop and tutPlayerInfo is nulled before the seat is emptied, so that
+		// EmptyPlayer clears the seat rather than only folding it.
 		StopAllCoroutines();
 
+		tutPlayerInfo = null;
 		EmptyPlayer();
 		foreach (BQBones bone in grahpicbones)
 		{
@@ -745,7 +747,6 @@ public class BQTutoPlayer_Classic : BQGamePlayer
 		// UI 초기화
 		nick_txt.text = string.Empty;
 		chip_txt.text = string.Empty;
-		tutPlayerInfo = null;
 		statusballoon.Active(false);
 	}
 
