@@ -76,6 +76,11 @@ public class TutorialTests : Play
 		Assert.False(BQTutorialMgr.active.blockimg.enabled);
 		Assert.Equal("seq_0_welcome", Step().name);
 		Assert.Contains("nick_txt \"Sinta\"", Screen());
+
+		// Entering the table again empties a seated seat.
+		BQTutoPlayer_Classic seat = Mode.otherPlayer[1];
+		seat.InitToPlay();
+		Assert.True(seat.emptyPlayer.gameObject.activeSelf && !seat.inPlay.gameObject.activeSelf);
 		Assert.Empty(Engine.errors);
 	}
 
@@ -83,12 +88,19 @@ public class TutorialTests : Play
 	public void TheScriptedRoundWaitsForEachTapAndReturnsToMain()
 	{
 		StartTutorial();
+		// A step without a CanvasGroup of its own still shows its next button.
+		Object.DestroyImmediate(Mode.seqs[1].GetComponent<CanvasGroup>());
 		// A tap ends at a step the script begins itself: nothing shows until the deal and the bet turn.
 		Step().OnNext();
 		Engine.Run(1f);
 		Assert.DoesNotContain(Mode.seqs, s => s.gameObject.activeSelf);
+		// After the blinds, out of turn, the queued bets show in place of the betting buttons.
+		Assert.False(Mode.ownerPlayer.bettingBtnGroup.activeSelf);
+		Assert.True(Mode.ownerPlayer.reserveBettingMgr.gameObject.activeSelf);
 		Engine.Run(7f);
 		Assert.Equal("seq_1_handspower", Step().name);
+		Assert.True(Step().nextbtngroup.activeSelf);
+		Assert.True(Mode.ownerPlayer.bettingBtnGroup.activeSelf);
 		Assert.Equal("Bet", Mode.ownerPlayer.raiseBtn.GetText());
 		Assert.Equal(3, Mode.ownerPlayer.ownBones.Count);
 
@@ -108,7 +120,11 @@ public class TutorialTests : Play
 	public void TheRoundDealsTheScriptedHandsAndSplitsThePot()
 	{
 		StartTutorial();
+		// The open hands' step raises a panel that has a canvas of its own.
+		Canvas canvas = Mode.ownerPlayer.openCardGroup.gameObject.AddComponent<Canvas>();
+		((BQGameTutseq_Hightlight)Mode.seqs[6]).highlighttarget = new[] { canvas.gameObject };
 		PlayRound("seq_6_openhands");
+		Assert.True(canvas.overrideSorting);
 		Assert.Equal(new[] { "1-2", "2-3", "3-4", "4-5" }, Mode.ownerPlayer.ownBones.Select(b => b.uppip + "-" + b.downpip));
 		Assert.Equal("8-6", Mode.ownerPlayer.chanceTracker.rankTxt.text);
 		Assert.Equal(new[] { "0-3", "1-4", "0-6", "0-0" }, Mode.otherPlayer[2].ownBones.Select(b => b.uppip + "-" + b.downpip));
@@ -117,6 +133,14 @@ public class TutorialTests : Play
 		Engine.Run(5f);
 		Assert.Equal("seq_7_hudmenu", Step().name);
 		Assert.Equal(2, Mode.totalPotMgr.GetComponentsInChildren<BQPotStacker>().Count(p => p.potText.text == "$18,000"));
+		Assert.True(canvas != null && !canvas.overrideSorting && canvas.sortingLayerName == "Default");
+
+		// The card ranks' scroll view keeps a raycaster of its own when its step ends.
+		UnityEngine.UI.GraphicRaycaster raycaster = ((BQGameTutseq_ScrollUI)Mode.seqs[8]).targetscrollui.AddComponent<UnityEngine.UI.GraphicRaycaster>();
+		Click(Tap<BQGameTutseq_Hudmenu>(0.5f));
+		Engine.Run(1f);
+		Tap<BQGameTutseq_ScrollUI>(0.5f).EndSeq();
+		Assert.True(raycaster != null);
 		Assert.Empty(Engine.errors);
 	}
 
