@@ -365,7 +365,7 @@ public class BQSimulatedWinningAvrg : ScriptableObject, ISerializationCallbackRe
 	/// <summary>
 	/// Returns the three ways to split 4 tiles into two pairs. Each side scores the sum of unit
 	/// pips mod 10, and each pair is stored with the higher side in lp. Slot 0 has the highest lp,
-	/// slot 2 the highest rp, and slot 1 holds the remaining pairing.
+	/// slot 2 the highest rp of the pairings not in slot 0, and slot 1 holds the remaining pairing.
 	/// </summary>
 	public sPipcountPair[] GetOrders(BQBoneDeck.Bone[] bones)
 	{
@@ -408,13 +408,13 @@ public class BQSimulatedWinningAvrg : ScriptableObject, ISerializationCallbackRe
 		}
 
 		int lmax = 0;
-		int rmax = 0;
+		int rmax = -1;
 		int maxleftidx = 0;
 		int maxrightidx = 0;
 		for (int i=0; i<thecomb.Length; ++i) 
 		{
-			// The strict > keeps the first maximum. A side worth 0 never updates, so slot 0 or 2
-			// defaults to index 0.
+			// The strict > keeps the first maximum. When every lp is 0 every pairing is 0-0, so
+			// slot 0 keeps that default at index 0.
 			if(thecomb[i].lp > lmax)
 			{
 				scomb[0].lp = thecomb[i].lp;
@@ -432,10 +432,25 @@ public class BQSimulatedWinningAvrg : ScriptableObject, ISerializationCallbackRe
 			}
 		}
 
+		if(maxleftidx == maxrightidx)
+		{
+			// One pairing has both the highest lp and the highest rp: it keeps slot 0, and slot 2
+			// takes the highest rp of the other two, so all three pairings are kept.
+			rmax = -1;
+			for (int i=0; i<thecomb.Length; ++i) 
+			{
+				if(i != maxleftidx && thecomb[i].rp > rmax)
+				{
+					scomb[2].lp = thecomb[i].lp;
+					scomb[2].rp = thecomb[i].rp;
+					maxrightidx = i;
+					rmax = scomb[2].rp;
+				}
+			}
+		}
+
 		for (int i=0; i<thecomb.Length; ++i) 
 		{
-			// If maxleftidx equals maxrightidx, slot 1 takes the first other pairing, so one
-			// pairing can fill two slots.
 			if(i != maxleftidx && i != maxrightidx )
 			{
 				scomb[1].lp = thecomb[i].lp;

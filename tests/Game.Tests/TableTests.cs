@@ -231,6 +231,11 @@ public class TableTests : Play
 		Assert.Equal("double", Owner.chanceTracker.rankTxt.text);
 		Assert.True(Owner.madeEffect.gameObject.activeSelf);
 		Assert.True(Owner.chanceTracker.Get4BoneWinningAvrg(Owner.ownBones.ToArray()) > 0f);
+
+		// The simulation keeps all three ways to pair four tiles, also where one (9-5) has both higher sides.
+		BQBoneDeck deck = BQSingleton<BQBoneDeck>.Instance;
+		Assert.Equal(new[] { "9-5", "3-1", "2-2" }, Data.simulatedWinningAvrg.GetOrders(new[] { deck.GetBone(0, 0), deck.GetBone(0, 2),
+			deck.GetBone(0, 3), deck.GetBone(3, 6) }).Select(p => p.lp + "-" + p.rp));
 	}
 
 	[Fact]
