@@ -118,6 +118,9 @@ public class BQSoundManager : BQSingleton<BQSoundManager>
 		foreach (AudioSource source in sources) {
 			if (source.clip == clip) {
 				source.Stop ();
+				// A looping source has no cleanup coroutine, so it is removed here.
+				if (source.loop)
+					Destroy (source);
 				// Only the first source playing this clip is stopped; other sources with the same
 				// clip keep playing.
 				break;
@@ -141,7 +144,7 @@ public class BQSoundManager : BQSingleton<BQSoundManager>
 
 		foreach (AudioSource source in sources) {
 			if (source.clip != null)
-				source.Play ();
+				source.UnPause ();
 		}
 	}
 
@@ -266,9 +269,9 @@ public class BQSoundManager : BQSingleton<BQSoundManager>
 				bgm.Stop();
 		}
 
-		// Stopped sources are not destroyed, so Continue will start them again because their clips
-		// are still set.
-		CurBgm = null;
+		// The current music source is destroyed, as PlayBGM adds a new one; other stopped sources stay
+		// stopped through Pause and Continue, which resumes only paused sources.
+		StopCurBGM (true);
 	}
 
 

@@ -192,6 +192,38 @@ public class LobbyTests : Play
 	}
 
 	[Fact]
+	public void SoundsPausedAndContinuedResumeOnlyAsTheyPlayed()
+	{
+		LoginAsGuest();
+		BQSoundManager sound = BQSingleton<BQSoundManager>.Instance;
+		AudioClip loop = new AudioClip();
+		sound.DicSound["bgm"] = new AudioClip { name = "bgm" };
+		UIMainLobbyView.active.OnOptionBtn();
+		Engine.Run(0.5f);
+		// Music switched off and a looping sound stopped on purpose stay silent through a pause.
+		UIOptionPop.active.OnBgmValueChanged(false);
+		sound.PlayBGM("bgm");
+		sound.PlaySoundClip(loop, true);
+		sound.StopSoundClip(loop);
+		sound.Pause();
+		sound.Continue();
+		Engine.Run(0.5f);
+		Assert.DoesNotContain(sound.GetComponents<AudioSource>(), s => s.isPlaying || s.clip == loop);
+		// After all sounds stop, the music played again is the one that stopping the music stops.
+		UIOptionPop.active.OnBgmValueChanged(true);
+		sound.PlayBGM("bgm");
+		Engine.Run(1f);
+		sound.StopAllSounds();
+		sound.PlayBGM("bgm");
+		sound.Pause();
+		sound.Continue();
+		Assert.Single(sound.GetComponents<AudioSource>(), s => s.isPlaying);
+		sound.StopBGM("bgm");
+		Engine.Run(1f);
+		Assert.DoesNotContain(sound.GetComponents<AudioSource>(), s => s.isPlaying);
+	}
+
+	[Fact]
 	public void EventNewsOpensTheWebViewAndPaymentTokenOpensThePaymentPopOrFailsWithoutItsServer()
 	{
 		// The payment token service on a free port of this machine, where the welcome points the client.

@@ -38,5 +38,7 @@ namespace UnityEngine
 			paused = true;
 		}
 		public void Stop() { playing = paused = false; }
+		/// Plays on from where Pause left it; does nothing unless paused.
+		public void UnPause() { if (paused) Play(); }
 	}
 }
