@@ -369,10 +369,8 @@ public class UIMainLobbyView : UIBaseView
     {
         Debug.Log("== ResponseThirdPartyDeviceToken");
 
-        // The progress indicator is hidden before the yield, so it is not shown while the request
-        // is still pending.
-        BQPlugin.ShowProgress(false, string.Empty);
         yield return www;
+        BQPlugin.ShowProgress(false, string.Empty);
 
         Debug.Log(" -- isDone : " + www.isDone.ToString());
         Debug.Log(" -- error : " + www.error);
@@ -397,11 +395,11 @@ public class UIMainLobbyView : UIBaseView
 
             string strUrl = BQSingleton<BQNetManager>.Instance.strXimpayUrl
                 + "payments.html?params="
-                + WWW.EscapeURL(string.Format("-||{0}||-||-||-||-||-||{1}||-||-||{2}&svcCd=domino99&via={3}",
+                + WWW.EscapeURL(string.Format("-||{0}||-||-||-||-||-||{1}||-||-||{2}",
                 BQSingleton<BQDataManager>.Instance.myTokenForBusiness,
                 BQPlugin.GetDeviceID(),
-                strResponsedToken,
-                strVia));
+                strResponsedToken))
+                + "&svcCd=domino99&via=" + strVia;
 
             UIThirdPartyPaymentPop.active.ActivePop();
             UIThirdPartyPaymentPop.active.SetInfo(strUrl);

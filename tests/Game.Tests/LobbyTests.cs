@@ -213,7 +213,7 @@ public class LobbyTests : Play
 		Engine.Run(0.5f);
 		Assert.True(Shown(UIThirdPartyPaymentPop.active));
 		Assert.StartsWith(server.XimpayUrl + "payments.html?params=", AndroidJavaObject.webView);
-		Assert.Matches(@"\|\|[0-9a-f]{64}&svcCd=domino99&via=APP ", Uri.UnescapeDataString(AndroidJavaObject.webView));
+		Assert.Matches(@"%7C%7C[0-9a-f]{64}&svcCd=domino99&via=APP ", AndroidJavaObject.webView);
 		UIThirdPartyPaymentPop.active.OnCloseBtn();
 		Engine.Run(1f);
 		tokens.Stop();
