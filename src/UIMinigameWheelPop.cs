@@ -392,7 +392,7 @@ public class UIMinigameWheelPop : UIBasePop
 
       newwheelangle = wheel.eulerAngles;
       newwheelangle.z += ( rotval * 0.55f ) * ( rotval / 30f );
-      LeanTween.rotateZ( wheel.gameObject, newwheelangle.z, back_wheel_dur * ( rotval / angleinpiece ) ).setFrom( wheel.eulerAngles.z ).setEase( wheelbacktwt );
+      LeanTween.rotateZ( wheel.gameObject, newwheelangle.z, back_wheel_dur * ( rotval / 30f ) ).setFrom( wheel.eulerAngles.z ).setEase( wheelbacktwt );
 
       // Waits for the longer of the two tweens before the result is shown.
       yield return new WaitForSeconds( back_wheel_dur > back_stopper_dur ? back_wheel_dur : back_stopper_dur );
@@ -433,7 +433,7 @@ public class UIMinigameWheelPop : UIBasePop
 
     if( result.blvup == true )
     {
-      BQSingleton<BQSoundManager>.Instance.StopSfx("wheel_level_up");
+      BQSingleton<BQSoundManager>.Instance.PlaySfx("wheel_level_up", false);
 
       if( lvup_effect != null )
       {

@@ -138,6 +138,15 @@ public class LobbyTests : Play
 		Assert.Equal(chips + 5000, Chips);
 		Assert.Equal("2", wheel.wheellvtxt.text);
 		Assert.Equal(2, Data.eventInfo.wheelInfo.wheel_level);
+
+		// A stop that tilts the stopper nudges the wheel back before the result shows, not on into it.
+		Spin(2f);
+		UnityEngine.Random.InitState(33);
+		wheel.OnStopWheel();
+		for (int i = 0; i < 600 && wheel.multipletxt.text == ""; i++) Engine.Run(1 / 30f);
+		float z = wheel.wheel.eulerAngles.z;
+		Engine.Run(1f);
+		Assert.Equal(z, wheel.wheel.eulerAngles.z);
 		Assert.Empty(Engine.errors);
 	}
 
