@@ -11,11 +11,11 @@ public class UIMessagePop : UIBasePop
     public void SetInfo(string strMsg)
     {
         this.bUserTweenAni = false;
-        BQUtil.SetAlphaAllUIChildren(goPopupFrame, fDuration);
+        BQUtil.SetAlphaAllUIChildren(goPopupFrame, 1f);
         txtMessage.text = strMsg;
-        // The fade-out starts after 1 s and ClearPop follows fFadeTime later, so the pop is gone
-        // after 1.5 s with the defaults.
-        Invoke("HidePop", 1.0f);
+        // The fade-out starts after fDuration and ClearPop follows fFadeTime later, so the pop is
+        // gone after 1.5 s with the defaults.
+        Invoke("HidePop", fDuration);
     }
 
     void HidePop()

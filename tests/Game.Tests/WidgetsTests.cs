@@ -39,4 +39,18 @@ public class WidgetsTests : Play
 		Assert.Equal((Color)BQGlobal.fntColorGray2, label.color);
 		Assert.Empty(Engine.errors);
 	}
+
+	[Fact]
+	public void MessagePopShowsFullyForItsDurationThenFades()
+	{
+		LoginAsGuest();
+		UIMessagePop pop = UIBaseScene.active.uiMessagePop;
+		pop.fDuration = 2f;
+		UIBaseScene.active.ActiveMessagePop("3 friends found.");
+		Engine.Run(1.8f);
+		Assert.True(pop.gameObject.activeSelf);
+		Assert.Equal(1f, pop.txtMessage.canvasRenderer.GetAlpha());
+		Engine.Run(1f);
+		Assert.False(pop.gameObject.activeSelf);
+	}
 }
