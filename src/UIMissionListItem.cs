@@ -111,6 +111,7 @@ public class UIMissionListItem : MonoBehaviour
         {
           goProgress.SetActive( false );
           btnClaim.gameObject.SetActive( true );
+          btnClaim.interactable = true;
         }
       }
     }
@@ -135,7 +136,7 @@ public class UIMissionListItem : MonoBehaviour
     if( missionInfo != null )
     {
       UIBaseScene.active.SendToServer_ReqMissionReward( strMissionCategory, missionInfo.quest_uuid );
-      // Prevents a second claim. SetInfo does not turn the button back on.
+      // Prevents a second claim. SetInfo turns the button back on for a completed next mission.
       btnClaim.interactable = false;
     }
   }

@@ -231,6 +231,12 @@ public class ShopTests : Play
 		Assert.Equal(50, My.exp);
 		Assert.Equal(new[] { 1002, 1003 }, Data.missionPlayList.Select(m => m.quest_id));
 		Assert.Equal(5, Data.missionPlayList[0].achv_count);
+		// A next mission that is done already can be claimed on the same row.
+		Assert.Equal("ok", server.HandIn("user " + Me + " cmd mission_reward {\"category\":\"play\",\"quest_id\":1001,\"next_mission\":{\"quest_id\":1002,\"is_completed\":true}}"));
+		Engine.Run(0.5f);
+		rows[0].OnNextMissionByAni();
+		Assert.True(rows[0].btnClaim.gameObject.activeSelf);
+		Assert.True(rows[0].btnClaim.interactable);
 		UIMissionPop.active.tglOthers.isOn = true;
 		Engine.Run(1f);
 		rows = Rows<UIMissionListItem>();
