@@ -163,15 +163,15 @@ public class UIRoomMakePop : UIBasePop
 
 
     /// <summary>
-    /// The blind check uses the selected item. If nothing is selected, the blind is 0 and the check
-    /// always passes.
+    /// The blind check uses the selected item. If nothing is selected, the blind is 0 and no room
+    /// is made.
     /// </summary>
     public void OnMakeRoomBtn()
     {
         long nMyChip = BQSingleton<BQDataManager>.Instance.myUserInfo.chip;
         long nBlind = GetSelectedRoomBlind();
 
-        if (nMyChip >= nBlind)
+        if (nBlind > 0 && nMyChip >= nBlind)
         {
             // Settings are saved before the room request fields are filled, so the lobby labels
             // update even if the scene change is slow.

@@ -130,6 +130,15 @@ public class RoomsTests : Play
 		Assert.True(Loaded("Main"));
 		Assert.Equal(7, server.Rooms.Count);
 		Assert.Contains("\"" + fail + "\"", Screen());
+
+		// Chips below every room type leave no buy-in to pick when Play Now offers a table: none is asked for.
+		string me = Data.myUserInfo.user_account;
+		server.HandIn("user " + me + " vars {\"chip\":{\"value\":500}}");
+		server.HandIn("user " + me + " cmd quick_join_room {\"room_id\":-1}");
+		Engine.Run(0.5f);
+		UIRoomMakePop.active.OnMakeRoomBtn();
+		Engine.Run(0.5f);
+		Assert.Contains("txtMessage \"Not enough chips\"", Screen());
 	}
 
 	[Fact]
