@@ -61,7 +61,7 @@ public class UIIntroScene : UIBaseScene
 			param.PutUtfString ("loginOs", BQUtil.GetOSString ());
 			param.PutUtfString ("version", BQSingleton<BQDataManager>.Instance.configData.clientVersion);
 			// Guest sign-up sends the device id; if it is empty, no request is sent and the
-			// connection stays open with nothing pending.
+			// connection is closed as a failed one.
 			if (string.IsNullOrEmpty (strFbToken)) {
 				param.PutUtfString ("type_account", "guest");
 				param.PutUtfString ("nick", strNickname);
@@ -72,6 +72,11 @@ public class UIIntroScene : UIBaseScene
 					// Zone "BQSignup" takes the login with empty user name and password; identity
 					// is in the params.
 					sfs.Send (new LoginRequest ("", "", "BQSignup", param));
+				} else {
+					sfs.RemoveAllEventListeners();
+					sfs.Disconnect ();
+					sfs = null;
+					ActiveOneBtnMessagePop (LanguageManager.Instance.GetTextValue ("Network.ConnectionFail"), null, true);
 				}
 			} else {
 				param.PutUtfString ("type_account", "facebook");
