@@ -38,6 +38,7 @@ public class UIRoomListPop : UIBasePop
 
     private List<Room> gameRoomList = new List<Room>();
     private BQGlobal.eRoomListSortType curSortType;
+    private int nListBuild;
 
     public override void Awake(){
         base.Awake ();
@@ -166,10 +167,11 @@ public class UIRoomListPop : UIBasePop
 
     /// <summary>
     /// The list is sorted first, then the old rows are removed and rebuilt. One row is created per
-    /// frame, so a long list fills in over several frames.
+    /// frame, so a long list fills in over several frames; a newer build ends an older one.
     /// </summary>
     private IEnumerator UpdateRoomListbox ()
     {
+        int nBuild = ++nListBuild;
         SortRoomList ();
 
         BQUtil.RemoveAllChildren (goRoomList);
@@ -186,6 +188,7 @@ public class UIRoomListPop : UIBasePop
                     listItem.transform.localScale = Vector3.one;
                     listItem.SetInfo (new RoomInfo (gameRoomList [i]));
                     yield return null;
+                    if (nBuild != nListBuild) yield break;
                 }
             }
         }
@@ -339,12 +342,12 @@ public class UIRoomListPop : UIBasePop
             break;
         case BQGlobal.eRoomListSortType.RLST_MODE_ASC:      // 오름차순 - 모드
             gameRoomList.Sort (
-                delegate(Room x, Room y) {	return ((UserVariable)x.GetVariable ("mode")).GetStringValue ().CompareTo (((UserVariable)y.GetVariable ("mode")).GetStringValue ()) * -1; }
+                delegate(Room x, Room y) {	return ((UserVariable)x.GetVariable ("mode")).GetStringValue ().CompareTo (((UserVariable)y.GetVariable ("mode")).GetStringValue ()); }
             );
             break;
         case BQGlobal.eRoomListSortType.RLST_MODE_DES:      // 내림차순 - 모드
             gameRoomList.Sort (
-                delegate(Room x, Room y) {	return ((UserVariable)x.GetVariable ("mode")).GetStringValue ().CompareTo (((UserVariable)y.GetVariable ("mode")).GetStringValue ()); }
+                delegate(Room x, Room y) {	return ((UserVariable)x.GetVariable ("mode")).GetStringValue ().CompareTo (((UserVariable)y.GetVariable ("mode")).GetStringValue ()) * -1; }
             );
             break;
         case BQGlobal.eRoomListSortType.RLST_SPEED_ASC:     // 오름차순 - 스피드
