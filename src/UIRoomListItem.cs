@@ -125,9 +125,7 @@ public class UIRoomListItem : MonoBehaviour
                     if (roomInfo.userCount < roomInfo.max_player) {
                         GoToGame ();
                     } else {
-                        // bPlayable is cleared before the popup opens. Confirming then calls
-                        // GoToGame, which enters the table as a spectator.
-                        bPlayable = false;
+                        // Confirming calls GoToGame, which enters the full table as a spectator.
                         UIBaseScene.active.ActiveTwoBtnMessagePop (LanguageManager.Instance.GetTextValue ("RoomListItem.Popup.FullPlayer"), GoToGame, true);
                     }
                 } else {     
@@ -156,9 +154,8 @@ public class UIRoomListItem : MonoBehaviour
     {
         BQSingleton<BQDataManager>.Instance.bMakeGameRoom = false;
         BQSingleton<BQDataManager>.Instance.curGameRoomInfo = roomInfo;
-        // The spectator flag is read from bPlayable at the moment of the call, not from the value
-        // SetInfo first computed.
-        BQSingleton<BQDataManager>.Instance.bAsSpectator = !bPlayable;
+        // A table the player cannot afford, or a full one, is entered as a spectator.
+        BQSingleton<BQDataManager>.Instance.bAsSpectator = !bPlayable || roomInfo.userCount >= roomInfo.max_player;
         BQSingleton<BQSceneManager>.Instance.ChangeScene("Game");
     }
 }
