@@ -258,6 +258,7 @@ public class BQGameMode_Classic : BQGameMode {
 		base.StartRaise(raiselimit);
 		remainRaisePhase = raiselimit;
 		_curRaiseGold = 0;
+		lastRaisePlayer = roundDealer;
 		
 		// Betting starts with the dealer, or the first player after the dealer who has not folded; none when all have.
 		SinglePlayerInfo target = roundDealer;

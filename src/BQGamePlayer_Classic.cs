@@ -365,12 +365,12 @@ public class BQGamePlayer_Classic : BQGamePlayer
     public override void PlayerRaiseTurnOver()
     {
 		base.PlayerRaiseTurnOver();
+        // Deducts this round's bets once the raise round closes, also from a player who bet and
+        // then folded, since those chips are gathered too.
+        singlePlayerInfo.chip -= curRaisePot;
         if (bFold == false)
         {
             lastBettingType = string.Empty;
-            // Deducts this round's bets once the raise round closes, but only for players who are
-            // still in.
-            singlePlayerInfo.chip -= curRaisePot;
 			personalPot.gameObject.SetActive(false);
         }
     }

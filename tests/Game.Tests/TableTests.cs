@@ -333,6 +333,27 @@ public class TableTests : Play
 	}
 
 	[Fact]
+	public void OfflineRoundPaysWhatAFolderBetAndGivesEveryoneStillInATurnInTheNextPhase()
+	{
+		Engine.Start("Game");
+		Engine.Run(4f);
+		var mode = (BQGameMode_Classic)BQGameMode.active;
+		BQGamePlayer_Classic owner = mode.ownerPlayer, rudy = mode.otherPlayer[1], sinta = mode.otherPlayer[2];
+		// The dealer raises 100, Rudy calls, Sinta raises, the dealer folds and Rudy calls: the dealer paid the blind and 100.
+		owner.CS_Raise(0);
+		owner.CS_Raise(0);
+		rudy.CS_Call();
+		sinta.CS_Raise(0);
+		owner.CS_Die();
+		rudy.CS_Call();
+		Engine.Run(3f);
+		Assert.Equal(9800, mode.testPlayers[0].chip);
+		// The next phase starts with Rudy, and Sinta bets after him.
+		rudy.CS_Check();
+		Assert.True(sinta.timeLimitGauge.gameObject.activeSelf);
+	}
+
+	[Fact]
 	public void ChipTestFliesTheChipsThatTheGoldBreaksInto()
 	{
 		Engine.Start("ChipTest");
