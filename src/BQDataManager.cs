@@ -57,7 +57,7 @@ public class UserInfo
                                 } 
                                 set
                                 {
-                                    _chip = value;
+                                    user.GetVariable("chip").GetSFSObjectValue().PutLong("value", value);
                                 }
 
                                 }
@@ -261,6 +261,7 @@ public class RoomInfo
 			if (varValue != null)
 			{
 				listBettingPotInfo = new List<sBettingPot> ();
+				_total_betting_pots = 0;
 
 				foreach( string key in varValue.GetKeys() )
 				{
@@ -274,7 +275,7 @@ public class RoomInfo
 
                         // Example: pot_limit 100 with 3 pot_players and dead_chip 50 gives 100 * 3
                         // + 50 = 350.
-                        _total_betting_pots = bettingPot.eachBettedAmount * bettingPot.players.Length + bettingPot.deadChip;
+                        _total_betting_pots += bettingPot.eachBettedAmount * bettingPot.players.Length + bettingPot.deadChip;
 
                         listBettingPotInfo.Add( bettingPot );
                     }

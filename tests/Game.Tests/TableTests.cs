@@ -201,6 +201,20 @@ public class TableTests : Play
 	}
 
 	[Fact]
+	public void RaiseStepCountsEveryBettingPot()
+	{
+		ToTable();
+		Blinds();
+		// A side pot of 100 beside the main pot of 100: the slider's second step is twice the 200.
+		Hand("room ROOM vars {'betting_pots':{'0':{'pot_limit':100,'pot_players':[0]},'1':{'pot_limit':100,'pot_players':[0]}}}");
+		Hand("room ROOM cmd betting_turn {'options':['BET','CHECK'],'seat':0,'raise_max':1900}");
+		Mode.OnRaise();
+		Owner.raiseSlider.OnSecondBtn();
+		Engine.Run(0.5f);
+		Assert.EndsWith("betting {\"bet_type\":\"BET\",\"amount\":400}", LastRequest);
+	}
+
+	[Fact]
 	public void FoldButtonTakesTheSeatOutOfTheRound()
 	{
 		ToTable();
