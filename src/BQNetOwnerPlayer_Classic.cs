@@ -496,7 +496,8 @@ public class BQNetOwnerPlayer_Classic : BQNetPlayer_Classic {
 			if( this.netPlayerInfo != null && newseats != null ){
 				foreach( sUserSeat userseat in newseats ) {
 					if( this.netPlayerInfo.user_id == userseat.userId ) {
-						UpdatePlayerGold( seatInfo.chip );
+						bLockUpdateGold = false;
+						UpdatePlayerGold( userseat.chip );
 						break;
 					}
 				}

@@ -198,6 +198,11 @@ public class TableTests : Play
 		Assert.EndsWith("betting {\"bet_type\":\"RAISE\",\"amount\":500}", LastRequest);
 		Assert.Equal(0, ServerSeat(0).GetLong("chip"));
 		Assert.Equal("All-in", Owner.statusballoon.statustxt.text);
+
+		// The hand loses; the stand-by's seats bring chips bought in again from the bank, and the seat shows them.
+		Hand("room ROOM cmd open_hands {'user_hands':{'0':{'cards':[[1,2],[3,3],[0,6],[4,5]],'hand_score':[3,9]}},'pot_results':[]}", 2f);
+		Hand("room ROOM vars {'game_status':'STAND_BY','user_seats':{'0':{'id':ME,'chip':2000,'bank_chip':46000}}}");
+		Assert.Equal("$2,000", Owner.chip_txt.text);
 	}
 
 	[Fact]
