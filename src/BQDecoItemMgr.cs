@@ -63,6 +63,7 @@ public class BQDecoItemMgr : MonoBehaviour {
         Image img = gift.GetComponent<Image>();
         img.enabled = true;
         img.color = Color.white;
+        img.canvasRenderer.SetAlpha(1f);
         // Callers must pass at least one sprite; SendDeco from table data returns early on an
         // empty set.
         img.sprite = sprites[0];
@@ -113,6 +114,7 @@ public class BQDecoItemMgr : MonoBehaviour {
         Image img = tip.GetComponent<Image>();
         img.enabled = true;
         img.color = Color.white;
+        img.canvasRenderer.SetAlpha(1f);
         img.sprite = sprites[0];
         RectTransform tiprt = tip.GetComponent<RectTransform>();
         tiprt.SetParent(rt);

@@ -308,6 +308,12 @@ public class TableTests : Play
 		Mode.dealerplayer.OnTipBtn();
 		Engine.Run(2f);
 		Assert.Equal("tip", Said(Mode.dealerplayer.tipchatballoon));
+		// A second beer flies in the gift that the first one left, drawn again at full alpha.
+		Mode.dealerplayer.OnGiftBtn();
+		pop.GetComponentsInChildren<UITableItemListItem>()[0].OnBtn();
+		pop.OnSendBtn();
+		Engine.Run(0.3f);
+		Assert.Equal(1f, Mode.decomgr.GetComponentsInChildren<UnityEngine.UI.Image>().First(i => i.sprite != null).canvasRenderer.GetAlpha());
 
 		Owner.OnBtn();
 		Engine.Run(1f);
