@@ -114,6 +114,10 @@ public class BQChipStacker : MonoBehaviour {
     {
         roundPotText.text = BQUtil.ConvertGoldstring(gatheredChipValue, true);
         activeStacks.Clear();
+        foreach (BQChipStack stack in stacks)
+        {
+            stack.Reset(true);
+        }
         int unitnum = 1;
         string goldstr = gatheredChipValue.ToString();
         string unitstr = string.Empty;
