@@ -60,10 +60,10 @@ public class BQTotalPotMgr : MonoBehaviour {
 			}
 		}
 
-		// The layout is compared against potlist.Count, which includes pots without players.
-		if (lastActivePotcount != potlist.Count) 
+		// The layout is compared against the pots that have players.
+		if (lastActivePotcount != activecount) 
 		{
-			lastActivePotcount = potlist.Count;
+			lastActivePotcount = activecount;
 			StartCoroutine(DividePotCrtn(lastActivePotcount));
 		}
 	}
@@ -87,7 +87,7 @@ public class BQTotalPotMgr : MonoBehaviour {
 				}
 			}
 
-			lastActivePotcount = resultlist.Count;
+			lastActivePotcount = idx;
 			StartCoroutine(DividePotCrtn(lastActivePotcount));
 		}
 
