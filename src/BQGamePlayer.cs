@@ -297,10 +297,10 @@ public class BQGamePlayer : MonoBehaviour {
 	public void ShowEmoticon(string strEmoticonName)
 	{
 		Sprite[] sprites = BQSingleton<BQDataManager>.Instance.spriteSet.GetEmoticonSprite(strEmoticonName);
-		// Stops any earlier hide so a new emoticon is not cut short.
-		StopCoroutine("hideEmoticonCrtn");
 		if (sprites != null && sprites.Length > 0)
 		{
+			// Stops any earlier hide so a new emoticon is not cut short.
+			LeanTween.cancel(imgEmoticon.gameObject);
 			imgEmoticon.gameObject.SetActive(true);
 			imgEmoticon.sprite = sprites[0];
 			imgEmoticon.rectTransform.localScale = Vector3.zero;
@@ -317,10 +317,10 @@ public class BQGamePlayer : MonoBehaviour {
 	{
 		// Fade starts after 0.5 s and lasts 0.2 s; the object is disabled at 0.7 s, once the fade
 		// has ended.
-		LeanTween.delayedCall(0.5f, () => {
+		LeanTween.delayedCall(imgEmoticon.gameObject, 0.5f, () => {
 			imgEmoticon.CrossFadeAlpha(0.0f, 0.2f, false);
 		});
-		LeanTween.delayedCall(0.7f, () => {
+		LeanTween.delayedCall(imgEmoticon.gameObject, 0.7f, () => {
 			imgEmoticon.gameObject.SetActive(false);
 		});
 	}

@@ -68,6 +68,12 @@ public static class LeanTween
 		return Push(null, delayTime, Vector3.zero, null, null).setOnComplete(callback);
 	}
 
+	/// A delayed call that cancel(gameObject) stops.
+	public static LTDescr delayedCall(GameObject gameObject, float delayTime, Action callback)
+	{
+		return Push(gameObject, delayTime, Vector3.zero, null, null).setOnComplete(callback);
+	}
+
 	public static bool isTweening(GameObject gameObject)
 	{
 		return (object)gameObject != null && tweens.Exists(tw => ReferenceEquals(tw.go, gameObject));
