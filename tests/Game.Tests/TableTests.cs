@@ -198,6 +198,25 @@ public class TableTests : Play
 		Assert.EndsWith("betting {\"bet_type\":\"RAISE\",\"amount\":500}", LastRequest);
 		Assert.Equal(0, ServerSeat(0).GetLong("chip"));
 		Assert.Equal("All-in", Owner.statusballoon.statustxt.text);
+
+		// The hand loses; the stand-by's seats bring chips bought in again from the bank, and the seat shows them.
+		Hand("room ROOM cmd open_hands {'user_hands':{'0':{'cards':[[1,2],[3,3],[0,6],[4,5]],'hand_score':[3,9]}},'pot_results':[]}", 2f);
+		Hand("room ROOM vars {'game_status':'STAND_BY','user_seats':{'0':{'id':ME,'chip':2000,'bank_chip':46000}}}");
+		Assert.Equal("$2,000", Owner.chip_txt.text);
+	}
+
+	[Fact]
+	public void RaiseStepCountsEveryBettingPot()
+	{
+		ToTable();
+		Blinds();
+		// A side pot of 100 beside the main pot of 100: the slider's second step is twice the 200.
+		Hand("room ROOM vars {'betting_pots':{'0':{'pot_limit':100,'pot_players':[0]},'1':{'pot_limit':100,'pot_players':[0]}}}");
+		Hand("room ROOM cmd betting_turn {'options':['BET','CHECK'],'seat':0,'raise_max':1900}");
+		Mode.OnRaise();
+		Owner.raiseSlider.OnSecondBtn();
+		Engine.Run(0.5f);
+		Assert.EndsWith("betting {\"bet_type\":\"BET\",\"amount\":400}", LastRequest);
 	}
 
 	[Fact]
@@ -294,6 +313,12 @@ public class TableTests : Play
 		Mode.dealerplayer.OnTipBtn();
 		Engine.Run(2f);
 		Assert.Equal("tip", Said(Mode.dealerplayer.tipchatballoon));
+		// A second beer flies in the gift that the first one left, drawn again at full alpha.
+		Mode.dealerplayer.OnGiftBtn();
+		pop.GetComponentsInChildren<UITableItemListItem>()[0].OnBtn();
+		pop.OnSendBtn();
+		Engine.Run(0.3f);
+		Assert.Equal(1f, Mode.decomgr.GetComponentsInChildren<UnityEngine.UI.Image>().First(i => i.sprite != null).canvasRenderer.GetAlpha());
 
 		Owner.OnBtn();
 		Engine.Run(1f);
@@ -335,6 +360,27 @@ public class TableTests : Play
 		Assert.True(owner.secondPipCount.enabled);
 		Assert.Equal("$500", mode.totalPotStacker.roundPotText.text);
 		Assert.Equal("9,700", owner.chip_txt.text);
+	}
+
+	[Fact]
+	public void OfflineRoundPaysWhatAFolderBetAndGivesEveryoneStillInATurnInTheNextPhase()
+	{
+		Engine.Start("Game");
+		Engine.Run(4f);
+		var mode = (BQGameMode_Classic)BQGameMode.active;
+		BQGamePlayer_Classic owner = mode.ownerPlayer, rudy = mode.otherPlayer[1], sinta = mode.otherPlayer[2];
+		// The dealer raises 100, Rudy calls, Sinta raises, the dealer folds and Rudy calls: the dealer paid the blind and 100.
+		owner.CS_Raise(0);
+		owner.CS_Raise(0);
+		rudy.CS_Call();
+		sinta.CS_Raise(0);
+		owner.CS_Die();
+		rudy.CS_Call();
+		Engine.Run(3f);
+		Assert.Equal(9800, mode.testPlayers[0].chip);
+		// The next phase starts with Rudy, and Sinta bets after him.
+		rudy.CS_Check();
+		Assert.True(sinta.timeLimitGauge.gameObject.activeSelf);
 	}
 
 	[Fact]
