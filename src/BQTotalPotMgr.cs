@@ -119,8 +119,8 @@ public class BQTotalPotMgr : MonoBehaviour {
 						copycount ++;
 					}
 				}
+				idx++;
 			}
-			idx++;
 			// The loop waits movingDur after each pot, so pots are paid one after another.
 			yield return new WaitForSeconds(movingDur);
 		}
