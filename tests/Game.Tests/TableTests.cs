@@ -181,8 +181,8 @@ public class TableTests : Play
 		Engine.Run(0.5f);
 		Assert.Equal(1700, ServerSeat(0).GetLong("chip"));
 
-		// Raise: the slider's second step is twice the pot (100 gathered, 100 in front of the seat), over the 200 to call.
-		Hand("room ROOM vars {'current_bet_amount':{'value':500}}");
+		// Raise: the slider's second step is twice the pot (100 gathered in two pots of 50, 100 in front of the seat), over the 200 to call.
+		Hand("room ROOM vars {'current_bet_amount':{'value':500},'betting_pots':{'0':{'pot_limit':50,'pot_players':[0]},'1':{'pot_limit':50,'pot_players':[0]}}}");
 		Hand("room ROOM cmd betting_turn {'options':['RAISE','CALL'],'seat':0,'raise_max':1700}");
 		Mode.OnRaise();
 		Owner.raiseSlider.OnSecondBtn();
@@ -203,20 +203,6 @@ public class TableTests : Play
 		Hand("room ROOM cmd open_hands {'user_hands':{'0':{'cards':[[1,2],[3,3],[0,6],[4,5]],'hand_score':[3,9]}},'pot_results':[]}", 2f);
 		Hand("room ROOM vars {'game_status':'STAND_BY','user_seats':{'0':{'id':ME,'chip':2000,'bank_chip':46000}}}");
 		Assert.Equal("$2,000", Owner.chip_txt.text);
-	}
-
-	[Fact]
-	public void RaiseStepCountsEveryBettingPot()
-	{
-		ToTable();
-		Blinds();
-		// A side pot of 100 beside the main pot of 100: the slider's second step is twice the 200.
-		Hand("room ROOM vars {'betting_pots':{'0':{'pot_limit':100,'pot_players':[0]},'1':{'pot_limit':100,'pot_players':[0]}}}");
-		Hand("room ROOM cmd betting_turn {'options':['BET','CHECK'],'seat':0,'raise_max':1900}");
-		Mode.OnRaise();
-		Owner.raiseSlider.OnSecondBtn();
-		Engine.Run(0.5f);
-		Assert.EndsWith("betting {\"bet_type\":\"BET\",\"amount\":400}", LastRequest);
 	}
 
 	[Fact]
