@@ -5,7 +5,7 @@ using SmartLocalization;
 using System;
 using Facebook.Unity;
 using stateDefine;
-using SFS2X.Entities.Data;
+using Sfs2X.Entities.Data;
 
 [System.Serializable]
 public class TutorialRoominfo

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 using SmartLocalization;
 using Facebook.Unity;
 using stateDefine;
-using SFS2X.Entities.Data;
+using Sfs2X.Entities.Data;
 
 /// <summary>
 /// Runs the seqs in array order, with one current sequence at a time.

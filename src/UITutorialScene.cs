@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using Facebook.Unity;
-using SFS2X.Entities.Data;
+using Sfs2X.Entities.Data;
 using SmartLocalization;
 using stateDefine;
 
