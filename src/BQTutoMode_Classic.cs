@@ -505,7 +505,7 @@ public class BQTutoMode_Classic : BQGameMode
 		// Three rounds in deal order, one tile per alive player per round. The owner receives the
 		// fixed tiles from ownerplayerbones[0..2], while opponents receive face-down placeholders
 		// (null).
-		for (int i = 0; i < 3; i++)
+		for (int i = 0; i < firstCardCount; i++)
 		{
 			foreach (BQTutoPlayer_Classic p in dealOrder) 
 			{
