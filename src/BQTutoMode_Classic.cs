@@ -796,8 +796,7 @@ public class BQTutoMode_Classic : BQGameMode
 								bettingBtnDic [ "CHECK"].SetText (LanguageManager.Instance.GetTextValue ("Game.Call"));
 								if (_curRaiseGold > 0)
 								{
-									string goldStr = BQUtil.ConvertGoldstring(_curRaiseGold, true);
-									bettingBtnDic [ "CHECK"].SetGoldStr (goldStr);
+									bettingBtnDic [ "CHECK"].SetGoldStr (BQUtil.ConvertGoldstring(_curRaiseGold, true));
 								}
 
 							}
@@ -1084,9 +1083,7 @@ public class BQTutoMode_Classic : BQGameMode
 		if(bOwnerBetting)
 		{
 			// The raise amount is the whole current pot.
-			long raiseAmount = _totalPot;
-
-			ownerPlayer.CS_Raise( raiseAmount );
+			ownerPlayer.CS_Raise( _totalPot );
 		}
 	}
 

@@ -256,8 +256,7 @@ public class BQTutoOwnerPlayer_Classic : BQTutoPlayer_Classic {
         if( bone != null )
         {
             // server
-            int serveridx = serverBonesArray.Count;
-            serverBonesArray.Add(serveridx, bone);
+            serverBonesArray.Add(serverBonesArray.Count, bone);
         }
     }
 
@@ -451,8 +450,7 @@ public class BQTutoOwnerPlayer_Classic : BQTutoPlayer_Classic {
         ownBones.Clear();
         for (int i = 0; i < opens.Count; i++)
         {
-            BQBoneDeck.Bone bone = BQSingleton<BQBoneDeck>.Instance.GetBone(opens[i][1], opens[i][0]);
-            AddOwnBone(bone);
+            AddOwnBone(BQSingleton<BQBoneDeck>.Instance.GetBone(opens[i][1], opens[i][0]));
         }
         ResultEffect(score);
 

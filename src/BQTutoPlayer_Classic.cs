@@ -683,8 +683,7 @@ public class BQTutoPlayer_Classic : BQGamePlayer
 		{
 			// Each entry is read as element 1 then element 0, the same order SetState_OpenCards
 			// uses.
-			BQBoneDeck.Bone temp = BQSingleton<BQBoneDeck>.Instance.GetBone(opens[i][1], opens[i][0]);
-			ownBones.Add(temp);
+			ownBones.Add(BQSingleton<BQBoneDeck>.Instance.GetBone(opens[i][1], opens[i][0]));
 		}
 
 		OpenCard();
@@ -700,8 +699,7 @@ public class BQTutoPlayer_Classic : BQGamePlayer
 		ownBones.Clear();
 		for (int i = 0; i < opens.Length; i++)
 		{
-			BQBoneDeck.Bone temp = BQSingleton<BQBoneDeck>.Instance.GetBone(opens[i].uppip, opens[i].downpip);
-			ownBones.Add(temp);
+			ownBones.Add(BQSingleton<BQBoneDeck>.Instance.GetBone(opens[i].uppip, opens[i].downpip));
 		}
 
 		OpenCard();
