@@ -298,22 +298,22 @@ public class BQTutoPlayer_Classic : BQGamePlayer
 		if (ownBones == null || ownBones.Count == 0)
 			return;
 
-		int TopDampNum = 0;
+		int TopPipSum = 0;
 		int TopIndex1 = 0;
 		int TopIndex2 = 1;
-		int curDampNum = 0;
+		int curPipSum = 0;
 		// A pair scores the sum of unitsPipCount mod 10, e.g. 7 and 5 give 2. Strict < keeps the
 		// first pair found on a tie. If every pair scores 0, slots 0 and 1 stay first.
 		for (int i = 0; i < ownBones.Count - 1; i++)
 		{
 			for (int j = i + 1; j < ownBones.Count; j++)
 			{
-				curDampNum = (ownBones[i].unitsPipCount + ownBones[j].unitsPipCount) % 10;
-				if (TopDampNum < curDampNum)
+				curPipSum = (ownBones[i].unitsPipCount + ownBones[j].unitsPipCount) % 10;
+				if (TopPipSum < curPipSum)
 				{
 					TopIndex1 = i;
 					TopIndex2 = j;
-					TopDampNum = curDampNum;
+					TopPipSum = curPipSum;
 				}
 			}
 		}
