@@ -72,7 +72,7 @@ public class UIBoxGiftList : MonoBehaviour
         BQUtil.RemoveAllChildren(goGiftList);
         for (int i = 0; i < BQSingleton<BQDataManager>.Instance.myGiftList.Count; i++)
         {
-            UIBoxGiftListItem listItem = Instantiate(uiBoxGiftListItem) as UIBoxGiftListItem;
+            UIBoxGiftListItem listItem = Instantiate(uiBoxGiftListItem);
             listItem.transform.SetParent(goGiftList.transform, false);
             listItem.transform.localScale = Vector3.one;
 

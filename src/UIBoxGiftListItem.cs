@@ -92,7 +92,7 @@ public class UIBoxGiftListItem : MonoBehaviour
     {
         // 아이템 삭제 애니메이션
         // 1. 클론 이미지 생성
-        Image imgClone = (Instantiate(imgIcon, imgIcon.transform.position, imgIcon.transform.rotation) as Image);
+        Image imgClone = Instantiate(imgIcon, imgIcon.transform.position, imgIcon.transform.rotation);
         UIBoxPop.active.MoveIcon(imgClone);
 
         // 2. 깜박이는 이미지를 삭제하고 사라지는 애니메이터 사용

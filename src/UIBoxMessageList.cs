@@ -66,7 +66,7 @@ public class UIBoxMessageList : MonoBehaviour
         BQUtil.RemoveAllChildren(goMessageList);
         for (int i = 0; i < BQSingleton<BQDataManager>.Instance.myMessageList.Count; i++)
         {
-            UIBoxMessageListItem listItem = Instantiate(uiBoxMessageListItem) as UIBoxMessageListItem;
+            UIBoxMessageListItem listItem = Instantiate(uiBoxMessageListItem);
             listItem.transform.SetParent(goMessageList.transform, false);
             listItem.transform.localScale = Vector3.one;
 
