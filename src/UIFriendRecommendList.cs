@@ -119,7 +119,7 @@ public class UIFriendRecommendList : MonoBehaviour {
 					string userId = string.Empty;
 					string userName = string.Empty;
 
-					JsonData element = (JsonData)data [i];
+					JsonData element = data [i];
 					if (element.Keys.Contains ("id")) {
 						userId = element ["id"].ToString ();
 					}
