@@ -51,7 +51,7 @@ public class UIFriendListItem : MonoBehaviour {
 			if (room != null) {
 				if (room.IsGame == true) {
 					long nBuyIn = 0;
-					ISFSObject buyin = ((UserVariable)room.GetVariable ("buy_in")).GetSFSObjectValue ();
+					ISFSObject buyin = room.GetVariable ("buy_in").GetSFSObjectValue ();
 					if (buyin != null) {
 						nBuyIn = buyin.GetLong ("value");
 					}
