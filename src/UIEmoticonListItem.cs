@@ -20,11 +20,9 @@ public class UIEmoticonListItem : MonoBehaviour
             Sfs2X.Entities.Data.ISFSObject sfso = new Sfs2X.Entities.Data.SFSObject();
             // The sprite name up to its last underscore becomes the emoticon key. A name without
             // an underscore gives -1, and Remove then throws.
-            string strTemp = imgIcon.sprite.name.Remove(imgIcon.sprite.name.LastIndexOf('_'));
-            sfso.PutUtfString("emo_string", strTemp);
+            sfso.PutUtfString("emo_string", imgIcon.sprite.name.Remove(imgIcon.sprite.name.LastIndexOf('_')));
 
-            Sfs2X.Requests.ExtensionRequest request = new Sfs2X.Requests.ExtensionRequest("emoticon", sfso);
-            BQSingleton<BQNetManager>.Instance.smartFox.Send(request);
+            BQSingleton<BQNetManager>.Instance.smartFox.Send(new Sfs2X.Requests.ExtensionRequest("emoticon", sfso));
         }
         
     }

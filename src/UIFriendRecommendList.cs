@@ -130,8 +130,7 @@ public class UIFriendRecommendList : MonoBehaviour {
 					if (!string.IsNullOrEmpty (userId) && !string.IsNullOrEmpty (userName)) {
 						// 이미 친구상태인 경우는 제외하고 넣는다
 						if (BQSingleton<BQDataManager>.Instance.friendList.ContainsKey (userId) == false) {
-							FBUser fu = new FBUser (userId, userName);
-							playingFBFriendList.Add (fu);
+							playingFBFriendList.Add (new FBUser (userId, userName));
 						}
 					}
 				}

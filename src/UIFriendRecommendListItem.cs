@@ -34,8 +34,7 @@ public class UIFriendRecommendListItem : MonoBehaviour
         BQSingleton<BQDataManager>.Instance.SetPortraitImage(fbUser, imgPortrait);
         imgVipLine.sprite = BQSingleton<BQDataManager>.Instance.spriteSet.profileline[0];
 
-        string szNickname = fbUser.name;
-        txtNickname.text = szNickname;
+        txtNickname.text = fbUser.name;
 
         // A social-network user carries no chips, level or login age, so these fields stay hidden
         // in this mode.
