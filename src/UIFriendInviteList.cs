@@ -266,11 +266,11 @@ public class UIFriendInviteList : MonoBehaviour {
 				for (int i = 0; i < uiFriendInviteListItems.Length; i++) {
 					// Every friend in this batch gets the same local timestamp, and invites are
 					// keyed by name, not id.
-					string fDate = System.DateTime.Now.ToString ();
+					string strDate = System.DateTime.Now.ToString ();
 					if (uiFriendInviteListItems [i].tglCheck.isOn == true) {
 						string name = uiFriendInviteListItems [i].GetName ();
 						if (!string.IsNullOrEmpty (name)) {
-							BQSingleton<BQDataManager>.Instance.AddInvitedFBFriend (name, fDate);
+							BQSingleton<BQDataManager>.Instance.AddInvitedFBFriend (name, strDate);
 							nInviteCount++;
 						}
 					}
