@@ -247,12 +247,12 @@ public class UIMainLobbyView : UIBaseView
 
     public void OnPlayNowBtn()
     {
-        var niceData = BQSingleton<BQDataManager>.Instance.xlRoomType.GetData(BQOption.nRoomType);
+        var roomTypeData = BQSingleton<BQDataManager>.Instance.xlRoomType.GetData(BQOption.nRoomType);
         // A max_chip of 0 means no upper limit. For example, with min_chip 1000, max_chip 0 and
         // 5000 chips the player joins; with max_chip 3000 the "cannot play" message shows instead.
-        if (niceData != null &&
-            niceData.min_chip <= BQSingleton<BQDataManager>.Instance.myUserInfo.chip &&
-            (niceData.max_chip == 0 || niceData.max_chip >= BQSingleton<BQDataManager>.Instance.myUserInfo.chip))
+        if (roomTypeData != null &&
+            roomTypeData.min_chip <= BQSingleton<BQDataManager>.Instance.myUserInfo.chip &&
+            (roomTypeData.max_chip == 0 || roomTypeData.max_chip >= BQSingleton<BQDataManager>.Instance.myUserInfo.chip))
         {
             UIBaseScene.active.SendToServer_ReqQuickJoinRoom();
         }
@@ -415,10 +415,10 @@ public class UIMainLobbyView : UIBaseView
 
     public void SetSavedBuyin()
     {
-        var niceData = BQSingleton<BQDataManager>.Instance.xlRoomType.GetData(BQOption.nRoomType);
-        if(niceData != null)
+        var roomTypeData = BQSingleton<BQDataManager>.Instance.xlRoomType.GetData(BQOption.nRoomType);
+        if(roomTypeData != null)
         {
-            txtSavedBuyin.text = BQUtil.ConvertGoldstring(niceData.buyin, true);
+            txtSavedBuyin.text = BQUtil.ConvertGoldstring(roomTypeData.buyin, true);
         }
         else
         {
