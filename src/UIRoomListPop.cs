@@ -183,7 +183,7 @@ public class UIRoomListPop : UIBasePop
                 // This check repeats the IsGame filter from SetGameRoomList on the already
                 // filtered list.
                 if (gameRoomList[i].IsGame == true) {
-                    UIRoomListItem listItem = (UIRoomListItem)Instantiate(uiRoomListItem);
+                    UIRoomListItem listItem = Instantiate(uiRoomListItem);
                     listItem.transform.SetParent (goRoomList.transform, false);//<- 중요 꼭넣어야함
                     listItem.transform.localScale = Vector3.one;
                     listItem.SetInfo (new RoomInfo (gameRoomList [i]));

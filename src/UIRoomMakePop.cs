@@ -89,7 +89,7 @@ public class UIRoomMakePop : UIBasePop
             // are excluded.
             if(BQSingleton<BQDataManager>.Instance.xlRoomType.data[i].max_chip != 0 && BQSingleton<BQDataManager>.Instance.xlRoomType.data[i].max_chip < BQSingleton<BQDataManager>.Instance.myUserInfo.chip) continue;
 
-            UIBuyinListItem uiBuyinListItemNew = Instantiate(uiBuyinListItem) as UIBuyinListItem;
+            UIBuyinListItem uiBuyinListItemNew = Instantiate(uiBuyinListItem);
             uiBuyinListItemNew.transform.SetParent(goBuyinListContents.transform, false);
             uiBuyinListItemNew.transform.localScale = Vector3.one;
             uiBuyinListItemNew.SetInfo(BQSingleton<BQDataManager>.Instance.xlRoomType.data[i]);

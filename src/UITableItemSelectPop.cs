@@ -30,7 +30,7 @@ public class UITableItemSelectPop : UIBasePop
 		
 		for (int i = 0; i < BQSingleton<BQDataManager>.Instance.xlTableItem.data.Count; i++)
 		{
-			UITableItemListItem uiTmpItem = (UITableItemListItem)Instantiate (uiTableItemListItem);
+			UITableItemListItem uiTmpItem = Instantiate (uiTableItemListItem);
 			uiTmpItem.transform.SetParent (goContents.transform, false);
 			uiTmpItem.transform.localScale = Vector3.one;
 			uiTmpItem.SetInfo (BQSingleton<BQDataManager>.Instance.xlTableItem.data[i]);

@@ -23,7 +23,7 @@ public class UIWhisperContents : MonoBehaviour
 						continue;
 					}
 
-					UIWhisperUserListItem uiTmpItem = (UIWhisperUserListItem)Instantiate (uiWhisperUserListItem);
+					UIWhisperUserListItem uiTmpItem = Instantiate (uiWhisperUserListItem);
 					uiTmpItem.transform.SetParent (goContents.transform, false);
 					uiTmpItem.transform.localScale = Vector3.one;
 
