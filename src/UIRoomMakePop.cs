@@ -233,8 +233,8 @@ public class UIRoomMakePop : UIBasePop
 
     protected void SaveSettings()
     {
-        if(tglNormal.isOn == true) BQOption.strRoomSpeed = (string)"normal";
-        else if(tglFast.isOn == true) BQOption.strRoomSpeed = (string)"fast";
+        if(tglNormal.isOn == true) BQOption.strRoomSpeed = "normal";
+        else if(tglFast.isOn == true) BQOption.strRoomSpeed = "fast";
 
         // Speed is saved only when one of the toggles is on, and the lobby label is refreshed
         // right after.
