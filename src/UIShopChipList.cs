@@ -51,7 +51,7 @@ public class UIShopChipList : MonoBehaviour {
         BQUtil.RemoveAllChildren(goSellList);
 
         for(int i=0; i<BQSingleton<BQDataManager>.Instance.normalShopChipList.Count; i++){
-            UIShopChipListItem uiShopChipListItemNew = Instantiate(uiShopChipListItem) as UIShopChipListItem;
+            UIShopChipListItem uiShopChipListItemNew = Instantiate(uiShopChipListItem);
             uiShopChipListItemNew.transform.SetParent(goSellList.transform, false);
             uiShopChipListItemNew.transform.localScale = Vector3.one;
             uiShopChipListItemNew.SetInfo(BQSingleton<BQDataManager>.Instance.normalShopChipList[i]);

@@ -49,7 +49,7 @@ public class UIShopDiamondList : MonoBehaviour {
             // Other product types in cashShopList are skipped here.
             if(BQSingleton<BQDataManager>.Instance.cashShopList[i].product_type != 1) continue;
 
-            UIShopDiamondListItem uiShopDiamondListItemNew = Instantiate(uiShopDiamondListItem) as UIShopDiamondListItem;
+            UIShopDiamondListItem uiShopDiamondListItemNew = Instantiate(uiShopDiamondListItem);
             uiShopDiamondListItemNew.transform.SetParent(goSellList.transform, false);
             uiShopDiamondListItemNew.transform.localScale = Vector3.one;
             uiShopDiamondListItemNew.SetInfo(BQSingleton<BQDataManager>.Instance.cashShopList[i]);

@@ -46,7 +46,7 @@ public class UIShopTicketList : MonoBehaviour {
         BQUtil.RemoveAllChildren(goSellList);
 
         for(int i=0; i<BQSingleton<BQDataManager>.Instance.normalShopTicketList.Count; i++){
-            UIShopTicketListItem uiShopTicketListItemNew = Instantiate(uiShopTicketListItem) as UIShopTicketListItem;
+            UIShopTicketListItem uiShopTicketListItemNew = Instantiate(uiShopTicketListItem);
             uiShopTicketListItemNew.transform.SetParent(goSellList.transform, false);
             uiShopTicketListItemNew.transform.localScale = Vector3.one;
             uiShopTicketListItemNew.SetInfo(BQSingleton<BQDataManager>.Instance.normalShopTicketList[i]);
