@@ -482,15 +482,15 @@ public class BQNetPlayer_Classic : BQGamePlayer
         // from slots 2 and 3. A single tile therefore updates the graphic but shows no total.
         if (ownBones.Count > 2)
         {
-            int num = (ownBones[0].unitsPipCount + ownBones[1].unitsPipCount) % 10;
+            int oneTwoBoneSum = (ownBones[0].unitsPipCount + ownBones[1].unitsPipCount) % 10;
             firstPipCount.enabled = true;
-            firstPipCount.sprite = BQSingleton<BQDataManager>.Instance.spriteSet.GetTotalPipcountNum(num);
+            firstPipCount.sprite = BQSingleton<BQDataManager>.Instance.spriteSet.GetTotalPipcountNum(oneTwoBoneSum);
 
             if (ownBones.Count == 4)
             {
-                int value = (ownBones[2].unitsPipCount + ownBones[3].unitsPipCount) % 10;
+                int threeFourBoneSum = (ownBones[2].unitsPipCount + ownBones[3].unitsPipCount) % 10;
                 secondPipCount.enabled = true;
-                secondPipCount.sprite = BQSingleton<BQDataManager>.Instance.spriteSet.GetTotalPipcountNum(value);
+                secondPipCount.sprite = BQSingleton<BQDataManager>.Instance.spriteSet.GetTotalPipcountNum(threeFourBoneSum);
             }
         }
     }
