@@ -527,10 +527,10 @@ public class BQNetPlayer_Classic : BQGamePlayer
             return;
         }
 
-        int a = ownBones.Count;
+        int bonecount = ownBones.Count;
         ownBones.Clear();
 
-        for (int b = 0; b < a; ++b)
+        for (int b = 0; b < bonecount; ++b)
         {
             ownBones.Add(enableBonecomb[curSelectBonecomb][b]);
         }
