@@ -140,18 +140,18 @@ public class BQGamePlayer_Classic : BQGamePlayer
 		int OptimalDigit = 0;
 		int willChangeIndex = 0;
 		int secondIndex = 1;
-		int newOptimalIndex = 0;
+		int pairDigit = 0;
 
 		for (int i = 0; i < ownBones.Count - 1;++i)
         {
 			for (int j = i + 1; j < ownBones.Count; j++)
             {
-				newOptimalIndex = (ownBones[i].totalPipsCount + ownBones[j].totalPipsCount) % 10;
-				if (OptimalDigit < newOptimalIndex)
+				pairDigit = (ownBones[i].totalPipsCount + ownBones[j].totalPipsCount) % 10;
+				if (OptimalDigit < pairDigit)
 				{
 					willChangeIndex = i;
 					secondIndex = j;
-					OptimalDigit = newOptimalIndex;
+					OptimalDigit = pairDigit;
 				}
 			}
         }
