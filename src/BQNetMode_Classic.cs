@@ -819,28 +819,28 @@ public class BQNetMode_Classic : BQGameMode
             // offered, relabelled as all-in, along with fold.
             if (clientPlayerDics[nBettingSeat].GetRemainBuyinChip() >_curRaiseGold)
             {
-                foreach (String api in optionList)
+                foreach (String option in optionList)
                 {
-                    if (bettingBtnDic.ContainsKey(api))
+                    if (bettingBtnDic.ContainsKey(option))
                     {
                         // BET and RAISE share one button object, so its label tells which action
                         // it stands for.
-                        if (api == "BET")
+                        if (option == "BET")
                         {
-                            bettingBtnDic[api].SetEnable(true);
+                            bettingBtnDic[option].SetEnable(true);
                             bettingBtnDic["BET"].SetText(SmartLocalization.LanguageManager.Instance.GetTextValue("Game.Bet"));
                         }
-                        else if (api == "RAISE")
+                        else if (option == "RAISE")
                         {
-                            bettingBtnDic[api].SetEnable(true);
+                            bettingBtnDic[option].SetEnable(true);
                             bettingBtnDic["RAISE"].SetText(SmartLocalization.LanguageManager.Instance.GetTextValue("Game.Raise"));
                         }
-                        else if (api == "CALL" || api == "CHECK")
+                        else if (option == "CALL" || option == "CHECK")
                         {
                             // CALL and CHECK share the CHECK button, and its label decides which
                             // action is sent (see OnCheckOrCall).
                             bettingBtnDic["CHECK"].SetEnable(true);
-                            if (api == "CALL")
+                            if (option == "CALL")
                             {
                                 bettingBtnDic["CHECK"].SetText(SmartLocalization.LanguageManager.Instance.GetTextValue("Game.Call"));
                                 if (_curRaiseGold > 0)
