@@ -196,8 +196,7 @@ public class BQNetOwnerPlayer_Classic : BQNetPlayer_Classic {
 		}
 		// Null bones are drawn but not stored, so serverBonesArray keys stay 0..n-1 in deal order.
 		if(bone != null){
-			int addBoneIndex = serverBonesArray.Count;
-			serverBonesArray.Add(addBoneIndex,bone);
+			serverBonesArray.Add(serverBonesArray.Count,bone);
 		}
 	}
 	
@@ -350,8 +349,7 @@ public class BQNetOwnerPlayer_Classic : BQNetPlayer_Classic {
 		for(int i= 0; i < opens.Count; i++) {
 			// Each opened entry holds its two pips with index 1 passed before index 0 in GetBone's
 			// arguments.
-			BQBoneDeck.Bone bone = BQSingleton<BQBoneDeck>.Instance.GetBone( opens[i][1], opens[i][0] );
-			AddOwnBone(bone);
+			AddOwnBone(BQSingleton<BQBoneDeck>.Instance.GetBone( opens[i][1], opens[i][0] ));
 		}
 		
 		ResultEffect( score );
