@@ -845,8 +845,7 @@ public class BQNetMode_Classic : BQGameMode
                                 bettingBtnDic["CHECK"].SetText(SmartLocalization.LanguageManager.Instance.GetTextValue("Game.Call"));
                                 if (_curRaiseGold > 0)
                                 {
-                                    string goldstr = BQUtil.ConvertGoldstring(_curRaiseGold, true);
-                                    bettingBtnDic["CHECK"].SetGoldStr(goldstr);
+                                    bettingBtnDic["CHECK"].SetGoldStr(BQUtil.ConvertGoldstring(_curRaiseGold, true));
                                 }
                             }
                             else
@@ -1155,8 +1154,7 @@ public class BQNetMode_Classic : BQGameMode
         // is within 0.1 units and then snaps to the target.
         while ((to - highLight.position).sqrMagnitude > 0.01f)
         {
-            Vector3 newpos = Vector3.Lerp(highLight.position, to, Time.deltaTime * 5.0f);
-            highLight.position = newpos;
+            highLight.position = Vector3.Lerp(highLight.position, to, Time.deltaTime * 5.0f);
             local = highLight.localPosition;
             local.z = 0;
             highLight.localPosition = local;
