@@ -242,7 +242,7 @@ public class BQGameMode : MonoBehaviour {
 	/// <summary>
 	/// 최대 참여 인원수 반환. ( 관전자 제외 )
 	/// </summary>
-	public virtual int GetMaxPlayer() { return 7;  }
+	public virtual int GetMaxPlayer() { return BQGlobal.MaxPlayer;  }
 
 	/// <summary>
 	/// 방 참여 시 서버로부터 전달받은 현재 방 상태 반영

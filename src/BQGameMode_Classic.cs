@@ -16,7 +16,7 @@ public class BQGameMode_Classic : BQGameMode {
 	/// <summary>
 	/// Seat order used by NextPlayer; null slots are empty seats and are skipped.
 	/// </summary>
-	private SinglePlayerInfo[] playersInRoom = new SinglePlayerInfo[7];		//화투가 전달되고 있는 중
+	private SinglePlayerInfo[] playersInRoom = new SinglePlayerInfo[BQGlobal.MaxPlayer];		//화투가 전달되고 있는 중
 	// 화투를 받지 못하고 있어도 일단 이 목록에 있다
 	private const int firstCardCount = 3;
 	#endregion

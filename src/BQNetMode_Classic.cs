@@ -31,7 +31,7 @@ public class BQNetMode_Classic : BQGameMode
 
     public RectTransform highLight;
     Vector3 orgHightlightlocalpos;
-    sPlayerObjectsPosInfo[] playerObjectposinfo = new sPlayerObjectsPosInfo[7];
+    sPlayerObjectsPosInfo[] playerObjectposinfo = new sPlayerObjectsPosInfo[BQGlobal.MaxPlayer];
     sPlayerObjectsPosInfo[] entryplayerObjectposinfo;
     int remainRaisePhase = 0;
 
@@ -1401,7 +1401,7 @@ public class BQNetMode_Classic : BQGameMode
         // The fallback of 7 matches the number of seat objects and saved positions
         // (playerObjectposinfo has 7 entries).
         if (BQSingleton<BQDataManager>.Instance == null)
-            return 7;
+            return BQGlobal.MaxPlayer;
 
         return BQSingleton<BQDataManager>.Instance.curGameRoomInfo.max_player;
     }
