@@ -77,7 +77,7 @@ public class BQGameMode_Classic : BQGameMode {
 			usingBonesIdxs.Clear();
 			// Fills the deck with indices 0 to 27; GetRandomBone removes each one it draws, so no
 			// bone is dealt twice in a round.
-			for (int i = 0; i < 28; i++)
+			for (int i = 0; i < BQSingleton<BQBoneDeck>.Instance.deckBoneCount; i++)
 			{
 				usingBonesIdxs.Add(i);
 			}
