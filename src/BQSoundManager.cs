@@ -92,7 +92,7 @@ public class BQSoundManager : BQSingleton<BQSoundManager>
 		WelcomeVoice = Resources.Load<AudioClip> (strPath + "/" + "welcome");
 	}
 
-	IEnumerator DestroyAudioSrcSrc(AudioSource src)
+	IEnumerator DestroyAudioSrc(AudioSource src)
 	{
 		yield return new WaitForSeconds (src.clip.length);
 		DestroyImmediate (src);
@@ -109,7 +109,7 @@ public class BQSoundManager : BQSingleton<BQSoundManager>
 
 		// Looping clips get no cleanup coroutine and stay until they are stopped or cleared.
 		if (!bLoop)
-			StartCoroutine (DestroyAudioSrcSrc (src));
+			StartCoroutine (DestroyAudioSrc (src));
 	}
 
 	public void StopSoundClip(AudioClip clip)
