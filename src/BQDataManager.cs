@@ -115,7 +115,7 @@ public class RoomInfo
     public int  room_id         { get {return room.Id;} }		// 방ID
     public int  userCount       { get {return room.UserCount;} }
     public int  maxUsers        { get { return room.MaxUsers; } }
-    public int  max_player      { get { return (int)room.GetVariable("max_player").GetIntValue(); } }
+    public int  max_player      { get { return room.GetVariable("max_player").GetIntValue(); } }
     public int  room_type       { get { UserVariable var = room.GetVariable("room_type"); return ( var != null ) ? var.GetIntValue() : 0; } }		// 방타입
     public int  blind_amount    { get { UserVariable var = room.GetVariable("blind_amount"); return ( var != null ) ? var.GetIntValue() : 0; } }		// 블라인드
     /// <summary>
@@ -200,7 +200,7 @@ public class RoomInfo
     }
 
 	// 게임 상태
-	public string game_status		{ get { return ((UserVariable)room.GetVariable("game_status")).GetStringValue();	} }
+	public string game_status		{ get { return room.GetVariable("game_status").GetStringValue();	} }
 
 	// 유저들 정보
 	public List<sUserSeat> user_seats
@@ -215,7 +215,7 @@ public class RoomInfo
 			Sfs2X.Entities.Variables.RoomVariable varUserSeats = room.GetVariable("user_seats");
 			if( varUserSeats != null )
 			{
-			    SFSObject userSeatBucket = (SFSObject)((UserVariable)varUserSeats).Value;
+			    SFSObject userSeatBucket = (SFSObject)varUserSeats.Value;
 				if( userSeatBucket != null )
 				{
 					listUserSeatInfo = new List<sUserSeat>();
@@ -294,10 +294,10 @@ public class RoomInfo
 	public long total_betting_pots { get { return this._total_betting_pots; } }
 	
 	// 방장 포지션
-	public int		boss_seat		{ get{ return ((UserVariable)room.GetVariable("boss_seat")).GetIntValue(); } }
+	public int		boss_seat		{ get{ return room.GetVariable("boss_seat").GetIntValue(); } }
 	
 	// 차례(turn) 포지션
-	public int		current_turn_seat		{ get{ return ((UserVariable)room.GetVariable("current_turn_seat")).GetIntValue(); } }
+	public int		current_turn_seat		{ get{ return room.GetVariable("current_turn_seat").GetIntValue(); } }
 }
 
 // 박스(우편함)
