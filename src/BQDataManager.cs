@@ -903,15 +903,15 @@ public class BQDataManager : BQSingleton<BQDataManager>
     {
         invitedFBFriends.Clear();
 
-        string savedFbFriendsKey = PlayerPrefs.GetString( "invited_fb_friends" );
-        if( string.IsNullOrEmpty( savedFbFriendsKey ) == false )
+        string savedFbFriends = PlayerPrefs.GetString( "invited_fb_friends" );
+        if( string.IsNullOrEmpty( savedFbFriends ) == false )
         {
             byte[] savedBytes;
             try
             {
                 // A stored string that is not valid Base64 is treated as empty. Nothing is then
                 // removed, so nothing is re-saved and that stored string stays as it is.
-                savedBytes = Convert.FromBase64String( savedFbFriendsKey );
+                savedBytes = Convert.FromBase64String( savedFbFriends );
             }
             catch( FormatException )
             {
