@@ -706,7 +706,7 @@ public class BQSimulatedWinningAvrg : ScriptableObject, ISerializationCallbackRe
 		allcomb4bonesDic = new Dictionary<int, List<s4BoneCombi>> ();
 
 
-		int newkey = 0;
+		int rank = 0;
 		// Sorts by winningavrg in descending order. The rank assigned below depends on this order.
 		// Equal averages compare as equal: a comparison that never says so makes the sort throw.
 		allcomb3Bones.Sort ((s3BoneCombi a,s3BoneCombi b)=>{
@@ -721,15 +721,15 @@ public class BQSimulatedWinningAvrg : ScriptableObject, ISerializationCallbackRe
 				allcomb3bonesDic.Add(item.keyidx, new List<s3BoneCombi>());
 			}
 
-			item.rank = newkey;
+			item.rank = rank;
 
 			allcomb3bonesDic[item.keyidx].Add( item );
-			newkey ++;
+			rank ++;
 
 		}
 
 
-		newkey = 0;
+		rank = 0;
 		foreach (s4BoneCombi item in allcomb4Bones) 
 		{	
 			if(!allcomb4bonesDic.ContainsKey(item.keyidx))
