@@ -152,8 +152,7 @@ public class BQOption {
 		// language and again after the language is set.
 		strVoiceGender = PlayerPrefs.GetString("voice_gender", "female");
 
-		string DefaultLanguageCode = GetDefaultLanguageCode();
-		strLanguage = PlayerPrefs.GetString("language", DefaultLanguageCode);
+		strLanguage = PlayerPrefs.GetString("language", GetDefaultLanguageCode());
 
 		// The 101010 default is stored and read back as is; this file gives it no other meaning.
 		nRoomType = PlayerPrefs.GetInt("room_type", 101010);
