@@ -545,7 +545,7 @@ public class BQDataManager : BQSingleton<BQDataManager>
     public bool             bMakeGameRoom       = false;                        // 게임방 만들어줄 것인지 체크 변수
     public int              nMakeGameRoomType   = 0;                            // 게임방 만들 때, 해당 방 종류
     public string           strMakeGameRoomSpeed= string.Empty;                 // 게임방 만들 때, 해당 스피드
-    public int              nMakeGameRoomMaxPlayer = 7;
+    public int              nMakeGameRoomMaxPlayer = BQGlobal.MaxPlayer;
     public bool             bAsSpectator        = false;                        // 게임방에 관전으로 입장할 것인지 체크 변수
 
 	public RoomInfo         curGameRoomInfo     = null;                         // 현재 참여한 게임방 정보

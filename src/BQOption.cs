@@ -159,7 +159,7 @@ public class BQOption {
 		
 		strRoomSpeed = PlayerPrefs.GetString("room_speed", "normal");
         // The default of 7 matches BQGlobal.MaxPlayer.
-        nRoomMaxPlayer = PlayerPrefs.GetInt("room_max_player", 7);
+        nRoomMaxPlayer = PlayerPrefs.GetInt("room_max_player", BQGlobal.MaxPlayer);
 
 		bInviteRoom = PlayerPrefs.GetInt("invite_room", 1) == 0 ? false : true;
 	}
