@@ -16,13 +16,13 @@ public class ToggleIconAlpha : MonoBehaviour
         {
             // The listener is added only if icon is set at Awake; assigning icon later has no
             // effect.
-            toggle.onValueChanged.AddListener((bool value) => { handleTextColor(value); });
+            toggle.onValueChanged.AddListener((bool value) => { handleIconAlpha(value); });
         }
     }
 
     #region Event Handler
 
-    private void handleTextColor(bool bOn)
+    private void handleIconAlpha(bool bOn)
     {
         if (icon != null)
         {
