@@ -49,11 +49,11 @@ public class BQHiddenBoneMask : MonoBehaviour
             Vector3 mousePos = Input.mousePosition;
             Vector3 delta = mousePos - dragStart;
 
-            Vector3 worldPos = orgPos;
-            worldPos.x += delta.x;
-            worldPos.y += delta.y;
+            Vector3 localPos = orgPos;
+            localPos.x += delta.x;
+            localPos.y += delta.y;
             
-            rt.localPosition = worldPos;
+            rt.localPosition = localPos;
         }
     }
 
