@@ -117,11 +117,11 @@ public class BQChipFlier : BQSingleton<BQChipFlier>
         {
             // More chips give a higher weight, capped at 2, so large bets scatter wider: 3 chips
             // give 1.5.
-            float speed = Mathf.Min(curChips.Count * 0.5f, 2f);
+            float weightBonus = Mathf.Min(curChips.Count * 0.5f, 2f);
             foreach (BQChip chip in curChips)
             {
                 chip.gameObject.SetActive(true);
-                chip.weight = 1f + speed;
+                chip.weight = 1f + weightBonus;
                 chip.Fly(start, new Vector3(centerPos.x, centerPos.y, start_z));
             }
         }
