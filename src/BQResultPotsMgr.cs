@@ -42,7 +42,7 @@ public class BQResultPotsMgr : MonoBehaviour
 		arrange.Clear();
 
 		Vector3 newpos = Vector3.zero;
-		int rawIdx = 0;
+		int rowIdx = 0;
 		int remain = winners.Count;
 
 		float pos_y = firstgroup_y;
@@ -54,7 +54,7 @@ public class BQResultPotsMgr : MonoBehaviour
 			for ( int i = 0; i < colsize; ++i )
 			{
 				newpos.x = ( mRT.sizeDelta.x * 0.5f) - (colsize - 1 ) * (potWidth) * 0.5f + (i * potWidth);
-				newpos.y = firstgroup_y - (potHeight * rawIdx);
+				newpos.y = firstgroup_y - (potHeight * rowIdx);
 
 				pots[idx].SetEnable(true);
 				pots[idx].SetGold( gold );
@@ -62,7 +62,7 @@ public class BQResultPotsMgr : MonoBehaviour
 
 				++idx;
 			}
-			++rawIdx;
+			++rowIdx;
 
 			remain -= colsize;
 		}
