@@ -20,7 +20,7 @@ public class BQGameManager : MonoBehaviour
             GameObject curObj = Resources.Load( bundle_res_path ) as GameObject;
             if( curObj != null )
             {
-                GameObject gameModeObj = Instantiate( curObj ) as GameObject;
+                GameObject gameModeObj = Instantiate( curObj );
                 if( gameModeObj != null )
                 {
                     CurGamemode = gameModeObj.GetComponent<BQGameMode>();
