@@ -138,7 +138,7 @@ public class BQPotStacker : MonoBehaviour
 		// image. For example, 30500 gives stacks of 3, 5 at places 5, 3 and skips the zeros.
 		string goldstr = gold.ToString();
 		int unitnum = goldstr.Length;
-		goldstr = goldstr.Substring( 0, Mathf.Min( 5, goldstr.Length ) );
+		goldstr = goldstr.Substring( 0, Mathf.Min( maxStack, goldstr.Length ) );
 		string unitstr = string.Empty;
 		int unitCount = 0;
 		for ( int i = 0; i < goldstr.Length; ++i )
