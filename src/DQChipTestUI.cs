@@ -34,7 +34,7 @@ public class DQChipTestUI : MonoBehaviour
 		if(gold > 0)
 		{
 			// The random index covers 0 to 6, so playerPositions needs at least seven entries.
-			BQChipFlier.Instance.FlyChip(playerPositions[Random.Range(0, 7)].localPosition, int.Parse(goldInput.text));
+			BQChipFlier.Instance.FlyChip(playerPositions[Random.Range(0, BQGlobal.MaxPlayer)].localPosition, int.Parse(goldInput.text));
 		}
 		else
 		{
