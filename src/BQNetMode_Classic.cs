@@ -1004,19 +1004,19 @@ public class BQNetMode_Classic : BQGameMode
                     BQSingleton<BQSoundManager>.Instance.PlayCardrankVoice("double");
                     BQSingleton<BQSoundManager>.Instance.PlaySfx("win_2", false);
                     break;
-                case 200:
+                case (int)eRule.HIGH_CARDS:
                     BQSingleton<BQSoundManager>.Instance.PlayCardrankVoice("bigcards");
                     BQSingleton<BQSoundManager>.Instance.PlaySfx("win_3", false);
                     break;
-                case 300:
+                case (int)eRule.LOW_CARDS:
                     BQSingleton<BQSoundManager>.Instance.PlayCardrankVoice("smallcards");
                     BQSingleton<BQSoundManager>.Instance.PlaySfx("win_3", false);
                     break;
-                case 400:
+                case (int)eRule.TWINS:
                     BQSingleton<BQSoundManager>.Instance.PlayCardrankVoice("twins");
                     BQSingleton<BQSoundManager>.Instance.PlaySfx("win_3", false);
                     break;
-                case 500:
+                case (int)eRule.SIXDEVIL:
                     BQSingleton<BQSoundManager>.Instance.PlayCardrankVoice("sixdevils");
                     BQSingleton<BQSoundManager>.Instance.PlaySfx("win_4", false);
                     break;

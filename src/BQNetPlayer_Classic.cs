@@ -1112,18 +1112,18 @@ public class BQNetPlayer_Classic : BQGamePlayer
         {
             switch (score[0])
             {
-                case 200:
+                case (int)eRule.HIGH_CARDS:
                     s_chance = eChance.HIGH_CARDS;
                     break;
-                case 300:
+                case (int)eRule.LOW_CARDS:
                     s_chance = eChance.LOW_CARDS;
                     break;
 
-                case 400:
+                case (int)eRule.TWINS:
                     s_chance = eChance.TWINS;
                     break;
 
-                case 500:
+                case (int)eRule.SIXDEVIL:
                     s_chance = eChance.SIXDEVIL;
                     break;
             }
