@@ -158,7 +158,6 @@ public class BQOption {
 		nRoomType = PlayerPrefs.GetInt("room_type", 101010);
 		
 		strRoomSpeed = PlayerPrefs.GetString("room_speed", "normal");
-        // The default of 7 matches BQGlobal.MaxPlayer.
         nRoomMaxPlayer = PlayerPrefs.GetInt("room_max_player", BQGlobal.MaxPlayer);
 
 		bInviteRoom = PlayerPrefs.GetInt("invite_room", 1) == 0 ? false : true;
